@@ -803,6 +803,7 @@ public class ButtonHandler : MonoBehaviour
                     // up.
                     GameManager.Instance.SetPauseState(true, false);
                     ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Armory, false);
+                    SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
                     break;
                 }
 
@@ -1273,6 +1274,7 @@ public class ButtonHandler : MonoBehaviour
                     else
                     {
                         ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Armory, false);
+                        SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
                     }
                     break;
                 }

@@ -262,7 +262,7 @@ public class ControlManager : MonoBehaviour
         //Based on the weapon being used..
         switch (WeaponManager.Instance.GetWeaponFireMethod(WeaponManager.Instance.GetCurrentEquippedWeapon()))
         {
-            case WeaponManager.WeaponFireMethod.Single:
+            case WeaponManager.FireMethods.Press:
                 // Single-shot weapons clear WantFiring so each press fires exactly once.
                 WantFiring = false;
                 break;

@@ -420,7 +420,7 @@ public class IAB_Manager : MonoBehaviour
 						GameManager.Instance.AddMoney(5000000, true);
 					break;
 
-				case "500000_cash":
+				case "600000_cash":
 					MessagePopupManager.Instance.ShowMessage("$10,000,000 Cash Purchased!", "Purchase successful! You now have $10,000,000 more cash available!" + (!SaveDataManager.Instance.GlobalData.HasMadeInAppPurchase ? " Your game will also no longer have any Google Adverts!" : string.Empty));
 						GameManager.Instance.AddMoney(10000000, true);
 					break;

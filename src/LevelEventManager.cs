@@ -1161,6 +1161,7 @@ public class LevelEventManager : MonoBehaviour
         if(ActiveSoldierIDs == null || ActiveSoldierIDs.Count <= 0)
             return;
 
+        List<int> ActiveSoldierSpawnDataIDs = GetActiveAI(CurrentWave, false, false);
         for(int i = 0; i < ActiveSoldierIDs.Count; i++)
         {
             SoldierHandler CurrentSoldierInstance = 
@@ -1172,7 +1173,7 @@ public class LevelEventManager : MonoBehaviour
             if(!CurrentSoldierInstance.Data.HasReachedDestination || !CurrentSoldierInstance.Data.IsAlive)
                 continue;
 
-            LevelEnemySpawnData SceneLevelSoldier = LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel].EnemySpawnData[ActiveSoldierIDs[i]];
+            LevelEnemySpawnData SceneLevelSoldier = LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel].EnemySpawnData[ActiveSoldierSpawnDataIDs[i]];
 
             if(CurrentSoldierInstance.Data.IsHiding)
             {

@@ -32,7 +32,7 @@ public class UIBulletHoleManager : MonoBehaviour {
 
 	public void onClick( GameObject ObjHit ) {
 		// Only in menus: not in a level and the camera in default mode.
-		if( LevelManager.Instance.IsInLevel == true || CameraManager.Instance.CurrentCameraMode != CameraManager.CameraModes.Default ) {
+		if( LevelManager.Instance.IsInLevel == true || CameraManager.Instance.CurrentCameraMode != CameraManager.CameraMode.Menu ) {
 			return;
 		}
 

@@ -1,0 +1,262 @@
+// Stand-in for Google Play Games services (sign-in, leaderboards, achievements, saved games), in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
+
+namespace GooglePlayGames
+{
+    /// One app session's view of the service. The service's memory (accounts, scores,
+    /// achievements, saved games) is static: it outlives sessions until Reset.
+    public class PlayGamesPlatform
+    {
+        public static PlayGamesPlatform Instance;
+        public static bool DebugLogEnabled;
+
+        /// The account this device stays signed in with (null until an interactive sign-in).
+        static string RememberedUser;
+        static int Sessions;
+        internal static readonly Dictionary<string, string> UserNames = new Dictionary<string, string>();
+        static readonly Dictionary<string, List<PlayGamesScore>> Reports = new Dictionary<string, List<PlayGamesScore>>();
+        static readonly Dictionary<string, Achievement> Achievements = new Dictionary<string, Achievement>();
+
+        readonly PlayGamesLocalUser LocalUser = new PlayGamesLocalUser();
+        public ILocalUser localUser { get { return LocalUser; } }
+        public ISavedGameClient SavedGame { get; } = new PlayGamesSavedGameClient();
+
+        /// Test entry: forgets every account, score, achievement and saved game.
+        public static void Reset()
+        {
+            RememberedUser = null;
+            Sessions = 0;
+            UserNames.Clear();
+            Reports.Clear();
+            Achievements.Clear();
+            PlayGamesSavedGameClient.Games.Clear();
+        }
+
+        /// Test entry: another player's score on a board (kept as ReportScore keeps them).
+        public static void AddScore(string UserID, string UserName, long Score, string LeaderboardID)
+        {
+            UserNames[UserID] = UserName;
+            AddReport(new PlayGamesScore(LeaderboardID, UserID, Score, DateTime.Now, 0));
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration Config)
+        {
+            Instance = new PlayGamesPlatform();
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            return Instance;
+        }
+
+        /// Interactive sign-in succeeds as this machine's user; silent sign-in only once that user
+        /// has signed in (and not signed out since).
+        public void Authenticate(Action<bool> Callback, bool IsSilent = false)
+        {
+            bool IsSuccess = !IsSilent || RememberedUser != null;
+            if(IsSuccess)
+            {
+                RememberedUser = Environment.UserName;
+                UserNames[RememberedUser] = RememberedUser;
+                Sessions++;
+                LocalUser.SignIn(RememberedUser, RememberedUser);
+            }
+            if(DebugLogEnabled)
+                Debug.Log("[Google Play] sign-in " + (IsSilent ? "(silent) " : string.Empty) + (IsSuccess ? "succeeded as " + RememberedUser : "failed: not signed in before"));
+            Callback(IsSuccess);
+        }
+
+        public void SignOut()
+        {
+            RememberedUser = null;
+            LocalUser.SignIn(null, null);
+        }
+
+        public string GetUserDisplayName() { return LocalUser.userName ?? string.Empty; }
+        public string GetUserId() { return LocalUser.id ?? string.Empty; }
+        /// The stand-in knows no e-mail address or avatar.
+        public string GetUserEmail() { return string.Empty; }
+        public string GetUserImageUrl() { return string.Empty; }
+
+        internal static int SessionCount { get { return Sessions; } }
+
+        public Achievement GetAchievement(string AchievementID)
+        {
+            return Achievements.TryGetValue(AchievementID, out Achievement Found) ? Found : null;
+        }
+
+        Achievement TouchAchievement(string AchievementID)
+        {
+            if(!Achievements.ContainsKey(AchievementID))
+                Achievements[AchievementID] = new Achievement { Id = AchievementID };
+            Achievement Found = Achievements[AchievementID];
+            Found.IsRevealed = true;
+            return Found;
+        }
+
+        /// 0 reveals the achievement, 100 or more unlocks it.
+        public void ReportProgress(string AchievementID, double Progress, Action<bool> Callback)
+        {
+            if(LocalUser.authenticated && Progress >= 100.0)
+                TouchAchievement(AchievementID).IsUnlocked = true;
+            else if(LocalUser.authenticated)
+                TouchAchievement(AchievementID);
+            Callback(LocalUser.authenticated);
+        }
+
+        public void IncrementAchievement(string AchievementID, int Steps, Action<bool> Callback)
+        {
+            if(LocalUser.authenticated)
+                TouchAchievement(AchievementID).CurrentSteps += Steps;
+            Callback(LocalUser.authenticated);
+        }
+
+        /// Keeps the signed-in player's score; a board ranks each player's lowest (the boards hold times).
+        public void ReportScore(long Score, string LeaderboardID, Action<bool> Callback)
+        {
+            if(LocalUser.authenticated)
+                AddReport(new PlayGamesScore(LeaderboardID, LocalUser.id, Score, DateTime.Now, 0));
+            Callback(LocalUser.authenticated);
+        }
+
+        static void AddReport(PlayGamesScore Score)
+        {
+            if(!Reports.ContainsKey(Score.leaderboardID))
+                Reports[Score.leaderboardID] = new List<PlayGamesScore>();
+            Reports[Score.leaderboardID].Add(Score);
+        }
+
+        /// Each player's lowest score in the time span, ranked from 1 (ties: the earlier first).
+        /// The Social collection is the player's friends; here that is the player alone.
+        internal List<PlayGamesScore> Ranked(string LeaderboardID, LeaderboardCollection Collection, LeaderboardTimeSpan Span)
+        {
+            DateTime From = Span == LeaderboardTimeSpan.Daily ? DateTime.Today : Span == LeaderboardTimeSpan.Weekly ? DateTime.Now.AddDays(-7) : DateTime.MinValue;
+            List<PlayGamesScore> All;
+            if(!LocalUser.authenticated || !Reports.TryGetValue(LeaderboardID, out All))
+                return new List<PlayGamesScore>();
+            return All.Where(S => S.date >= From && (Collection == LeaderboardCollection.Public || S.userID == LocalUser.id))
+                .GroupBy(S => S.userID).Select(G => G.OrderBy(S => S.value).ThenBy(S => S.date).First())
+                .OrderBy(S => S.value).ThenBy(S => S.date)
+                .Select((S, i) => new PlayGamesScore(LeaderboardID, S.userID, S.value, S.date, i + 1)).ToList();
+        }
+
+        /// Rows from the top, or around the player (from the top when the player has no score).
+        public void LoadScores(string LeaderboardID, LeaderboardStart Start, int Rows, LeaderboardCollection Collection, LeaderboardTimeSpan Span, Action<LeaderboardScoreData> Callback)
+        {
+            List<PlayGamesScore> All = Ranked(LeaderboardID, Collection, Span);
+            int Mine = All.FindIndex(S => S.userID == LocalUser.id);
+            int First = Start == LeaderboardStart.PlayerCentered && Mine >= 0 ? Math.Max(0, Math.Min(Mine - Rows / 2, All.Count - Rows)) : 0;
+            LoadMoreScores(new ScorePageToken(LeaderboardID, Collection, Span, First), Rows, Callback);
+        }
+
+        public void LoadMoreScores(ScorePageToken Token, int Rows, Action<LeaderboardScoreData> Callback)
+        {
+            List<PlayGamesScore> All = Ranked(Token.LeaderboardID, Token.Collection, Token.Span);
+            LeaderboardScoreData Data = new LeaderboardScoreData();
+            Data.Scores = All.Skip(Token.First).Take(Rows).ToArray();
+            if(Token.First + Rows < All.Count)
+                Data.NextPageToken = new ScorePageToken(Token.LeaderboardID, Token.Collection, Token.Span, Token.First + Rows);
+            Callback(Data);
+        }
+
+        public ILeaderboard CreateLeaderboard()
+        {
+            return new PlayGamesLeaderboard(this);
+        }
+
+        /// Profiles in the order asked; null for an id the service does not know.
+        public void LoadUsers(string[] UserIDs, Action<IUserProfile[]> Callback)
+        {
+            Callback(UserIDs.Select(Id => UserNames.ContainsKey(Id) ? new PlayGamesUserProfile(Id, UserNames[Id]) : null).ToArray());
+        }
+
+        public void ShowLeaderboardUI()
+        {
+            if(Reports.Count == 0)
+                Debug.Log("[Google Play] Leaderboards: no scores yet");
+            foreach(string Board in Reports.Keys.ToArray())
+                ShowLeaderboardUI(Board);
+        }
+
+        /// Prints the board (all time) as its screen would list it.
+        public void ShowLeaderboardUI(string LeaderboardID)
+        {
+            string Text = "[Google Play] Leaderboard " + LeaderboardID;
+            foreach(PlayGamesScore S in Ranked(LeaderboardID, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime))
+                Text += "\n  #" + S.rank + " " + UserNames[S.userID] + " " + S.formattedValue;
+            Debug.Log(Text);
+        }
+    }
+
+    public class PlayGamesUserProfile : IUserProfile
+    {
+        public string id { get; protected set; }
+        public string userName { get; protected set; }
+
+        public PlayGamesUserProfile() { }
+        public PlayGamesUserProfile(string Id, string UserName) { id = Id; userName = UserName; }
+    }
+
+    public class PlayGamesLocalUser : PlayGamesUserProfile, ILocalUser
+    {
+        public bool authenticated { get { return id != null; } }
+
+        internal void SignIn(string Id, string UserName) { id = Id; userName = UserName; }
+
+        /// Stats the stand-in can know: sessions (sign-ins so far) and days since last played.
+        public void GetStats(Action<CommonStatusCodes, PlayerStats> Callback)
+        {
+            if(!authenticated)
+            {
+                Callback(CommonStatusCodes.SignInRequired, new PlayerStats());
+                return;
+            }
+            Callback(CommonStatusCodes.Success, new PlayerStats { Valid = true, NumberOfSessions = PlayGamesPlatform.SessionCount });
+        }
+    }
+
+    public class PlayGamesScore : IScore
+    {
+        public string leaderboardID { get; }
+        public string userID { get; }
+        public long value { get; }
+        public DateTime date { get; }
+        public int rank { get; }
+        /// The plain number.
+        public string formattedValue { get { return value.ToString(); } }
+
+        public PlayGamesScore(string LeaderboardID, string UserID, long Value, DateTime Date, int Rank)
+        {
+            leaderboardID = LeaderboardID;
+            userID = UserID;
+            value = Value;
+            date = Date;
+            rank = Rank;
+        }
+    }
+
+    /// A board that LoadScores fills (public, all time); titled with its id.
+    public class PlayGamesLeaderboard : ILeaderboard
+    {
+        readonly PlayGamesPlatform Platform;
+        public string id { get; set; }
+        public string title { get { return id; } }
+        /// The player's row; rank 0 while the player has no score on the board.
+        public IScore localUserScore { get; private set; }
+
+        internal PlayGamesLeaderboard(PlayGamesPlatform InPlatform) { Platform = InPlatform; }
+
+        public void LoadScores(Action<bool> Callback)
+        {
+            List<PlayGamesScore> All = Platform.Ranked(id, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime);
+            localUserScore = All.Find(S => S.userID == Platform.GetUserId()) ?? new PlayGamesScore(id, Platform.GetUserId(), 0, DateTime.Now, 0);
+            Callback(Platform.localUser.authenticated);
+        }
+    }
+}
