@@ -1259,6 +1259,7 @@ public class ButtonHandler : MonoBehaviour
 
             case ButtonType.GameCompleteMenu:
                 {
+                    ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Menu, true);
                     break;
                 }
 

@@ -580,7 +580,7 @@ public class LevelEventManager : MonoBehaviour
 
     private void UnpauseTimescale()
     {
-        Time.timeScale = 1f;
+        GameManager.Instance.SetPauseState(false);
     }
 
     private void OnWaveEnd()

@@ -76,8 +76,7 @@ public class PathSelectPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Records the choice and closes the prompt. The prompt is in charge of the wave flow, so its
-    /// close clears every pause, as the wave jumps do.
+    /// Records the choice, closes the prompt and ends its pause.
     /// </summary>
     private void OnPathClicked(string Path)
     {
@@ -85,7 +84,7 @@ public class PathSelectPopup : MonoBehaviour
         LastPathSelectPath = Path;
 
         Container.SetActive(false);
-        GameManager.Instance.SetPauseState(false, true);
+        GameManager.Instance.SetPauseState(false);
     }
 
     public void ResetPathSelectionLast()

@@ -76,7 +76,6 @@ public class SoldierHandler : MonoBehaviour
             return;
 
         Data.IsAlive = false;
-        Data.IsMoving = false;
 
         PlayAnimation("death", 1f);
 

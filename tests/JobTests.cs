@@ -20,9 +20,11 @@ public class JobTests : IDisposable
         Start();
     }
 
+    /// No script threw along the way (a scene field left empty would).
     public void Dispose()
     {
         Directory.Delete(Folder, true);
+        Assert.Empty(UnityPlayer.Exceptions);
     }
 
     /// Starts the game (again) on this test's save folder.
@@ -41,15 +43,20 @@ public class JobTests : IDisposable
     }
 
     /// First run: the welcome closed, straight into slot 0, the intro cutscene watched and the first
-    /// talk answered; the player then walks to the first wave's end.
+    /// talk answered.
     void EnterLevel()
     {
-        Do("tap MessagePopupYesButton", "tap MenuStart", "wait 55", "tap MessagePopupYesButton", "wait 8");
+        Do("tap MessagePopupYesButton", "tap MenuStart", "wait 55", "tap MessagePopupYesButton");
     }
 
+    /// Walks to the first wave's end and takes hits there (the soldiers may land some too) until the
+    /// fail screen shows.
     string Die()
     {
-        return Do("tap TakeDamage", "wait 2.5", "tap TakeDamage", "wait 2.5", "tap TakeDamage");
+        Do("wait 8");
+        while(!Host.Show().StartsWith("Screens: Fail"))
+            Do("tap TakeDamage", "wait 2.5");
+        return Host.Show();
     }
 
     static bool IsPlaying(string Sound)
@@ -275,7 +282,7 @@ public class JobTests : IDisposable
     {
         Do("tilt 0 0 -1", "tap MessagePopupYesButton", "tap MenuOptions", "tap SetControlMethodTilt", "tap RecalibrateTilt", "tap MenuBack");
         EnterLevel();
-        Assert.Contains("Crosshair [Crosshair]", Do("tilt 0.2 0 -1", "wait 0.5"));
+        Assert.Contains("Crosshair [Crosshair]", Do("wait 8", "tilt 0.2 0 -1", "wait 0.5"));
         Assert.True(ControlManager.Instance.CrosshairPos.x > 0f);
     }
 
