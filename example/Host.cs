@@ -31,13 +31,14 @@ public class Host
         string[] Words = Line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if(Words.Length == 0)
             return string.Empty;
+        string Name = Words[0].ToLowerInvariant();
         string Arg = Words.Length > 1 ? Words[1].Trim() : string.Empty;
         float[] N = Array.ConvertAll(Arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), W => float.TryParse(W, NumberStyles.Float, CultureInfo.InvariantCulture, out float V) ? V : 0f);
         float At(int i) => i < N.Length ? N[i] : 0f;
         GameObject Target;
         int Frames = 2;
 
-        switch(Words[0].ToLowerInvariant())
+        switch(Name)
         {
             case "tap":
                 Target = GameObject.Find(Arg);
@@ -60,7 +61,7 @@ public class Host
                 break;
             case "hold":
             case "release":
-                UICamera.Press(Fire(), Words[0] == "hold", N.Length >= 2 ? new Vector2(At(0), At(1)) : (Vector2?)null);
+                UICamera.Press(Fire(), Name == "hold", N.Length >= 2 ? new Vector2(At(0), At(1)) : (Vector2?)null);
                 break;
             case "drag":
                 UICamera.Drag(ControlManager.Instance.gameObject, new Vector2(At(0), At(1)));
@@ -90,7 +91,7 @@ public class Host
                 break;
             case "pause":
             case "resume":
-                UnityPlayer.SendToAll("OnApplicationPause", Words[0] == "pause");
+                UnityPlayer.SendToAll("OnApplicationPause", Name == "pause");
                 break;
             case "quit":
                 Application.Quit();
@@ -119,7 +120,7 @@ public class Host
         UICamera.Press(Fire(), false, Position);
     }
 
-    /// The active screens, the open message and the visible labels and sprites.
+    /// The active screens, the open message's title and the visible labels and sprites.
     public static string Show()
     {
         StringBuilder Text = new StringBuilder("Screens:");
@@ -128,7 +129,7 @@ public class Host
                 Text.Append(' ').Append(Type);
         MessagePopupManager Popup = MessagePopupManager.Instance;
         if(Popup.Container.activeSelf)
-            Text.Append("\nPopup: ").Append(Popup.TitleLabel.text).Append(" - ").Append(Popup.MessageLabel.text);
+            Text.Append("\nPopup: ").Append(Popup.TitleLabel.text);
         return Text.Append('\n').Append(UIRoot.Describe()).ToString();
     }
 

@@ -48,7 +48,8 @@ public static class LevelBuilder
         return Go;
     }
 
-    /// A loose rigidbody prop, asleep until something pushes it.
+    /// A kinematic body (moved by its script), or with Scene a loose prop in the level's rigidbodies
+    /// (asleep until pushed, put back on a level reset).
     static Rigidbody Body(GameObject Go, float Mass, List<Rigidbody> Scene = null)
     {
         Rigidbody Rb = Go.AddComponent<Rigidbody>();
@@ -248,7 +249,8 @@ public static class LevelBuilder
         W[8].PlayerWaitTime = 2f;
 
         // The soldiers: a wave's first comes in from the left, its second from the right once its
-        // delay is out; each hides beside where it stands. Tougher by section.
+        // delay is out; each hides beside where it stands. Tougher by section; the last fight's
+        // leader is a boss.
         Transform Paths = Make("EnemyPaths", Vector3.zero).transform;
         string Fights = "1 1 3 3 4 12 12 15 15 16 19 19 21 21 25 25 28 28 30 30 33 33 36 36 41 41 44 44 59 59 62 62 65 65 " +
             "70 70 72 76 76 79 79 88 88 91 91 95 95 100 100 105 105 110 110 115 115 118 118 122 122 125 125 129 129 138 138 142 142";
@@ -266,7 +268,7 @@ public static class LevelBuilder
             {
                 WaveID = Wave, Bezier = Line(Name, Paths, Stand + V(6f * Side, 0f, 3f), Stand),
                 HidePos = Make(Name + "Hide", Stand + V(2f * Side, 0f, 1f), Paths).transform,
-                EnemyTier = Tier, EnemyHealth = 2 + Tier, TotalAmmoPerClip = 6, ReloadSpeed = 0.5f, FireSpeed = 0.5f,
+                IsBoss = Wave == 142 && Index == 0, EnemyTier = Tier, EnemyHealth = 2 + Tier, TotalAmmoPerClip = 6, ReloadSpeed = 0.5f, FireSpeed = 0.5f,
                 WeaponSwitchSpeed = 1f, StartDelay = 2f * Index, WaitForSpawn = Index == 1, HideTime = 3f, ShowTime = 4f,
                 SpeedMultiplier = 2f
             });
@@ -315,8 +317,11 @@ public static class LevelBuilder
         // The elevator where waves 53-55 ride up: doors, roof hatch and three lights, lit or not.
         ElevatorHandler Lift = Add<ElevatorHandler>("ElevatorHandler", V(0f, 0f, Spot(54).z));
         Transform L = Lift.transform;
-        Lift.LeftElevatorDoor = Make("LeftElevatorDoor", L.position + V(-0.6f, 1.25f, -2f), L);
-        Lift.RightElevatorDoor = Make("RightElevatorDoor", L.position + V(0.6f, 1.25f, -2f), L);
+        // The doors slide along their local y, turned to run sideways.
+        Transform Doors = Make("ElevatorDoors", L.position + V(0f, 1.25f, -2f), L).transform;
+        Doors.localEulerAngles = V(0f, 0f, 90f);
+        Lift.LeftElevatorDoor = Make("LeftElevatorDoor", Doors.position + V(-0.6f, 0f, 0f), Doors);
+        Lift.RightElevatorDoor = Make("RightElevatorDoor", Doors.position + V(0.6f, 0f, 0f), Doors);
         Lift.Hatch = Make("Hatch", L.position + V(0f, 3f, 0f), L);
         GameObject[] Lights = new GameObject[6];
         string[] LightNames = { "WarningLight", "UpLight", "DownLight" };

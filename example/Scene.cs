@@ -278,8 +278,8 @@ public static class Scene
         Hud.BossHealthBar = Sprite("BossHealthBar", S, null, false).gameObject;
         Hud.BossHealthFill = Sprite("BossHealthFill", Hud.BossHealthBar.transform).transform;
         Control.Crosshair = Sprite("Crosshair", S);
-        Game.JoystickControlContainer = Sprite("Joystick", S, null, false).gameObject;
-        Game.ButtonControlContainer = Make("ButtonControls", S);
+        Game.JoystickControlContainer = Sprite("JoystickControlContainer", S, "Joystick", false).gameObject;
+        Game.ButtonControlContainer = Make("ButtonControlContainer", S);
         Game.IngameFireButton = Sprite("FireButton", S).gameObject;
         Game.IngameFireButton.AddComponent<FireButton>();
         Btns(S, Button.ToggleCover, Button.DoTacticalRoll, Button.ShowWeaponList, Button.TakeDamage);

@@ -46,7 +46,10 @@ public class JobTests : IDisposable
     /// talk answered.
     void EnterLevel()
     {
-        Do("tap MessagePopupYesButton", "tap MenuStart", "wait 55", "tap MessagePopupYesButton");
+        Do("tap MessagePopupYesButton", "tap MenuStart");
+        for(int i = 0; i < 120 && !Host.Show().StartsWith("Screens: Ingame\nPopup:"); i++)
+            Do("wait 1");
+        Do("tap MessagePopupYesButton");
     }
 
     /// Walks to the first wave's end and takes hits there (the soldiers may land some too) until the
@@ -54,7 +57,7 @@ public class JobTests : IDisposable
     string Die()
     {
         Do("wait 8");
-        while(!Host.Show().StartsWith("Screens: Fail"))
+        for(int i = 0; i < 10 && !Host.Show().StartsWith("Screens: Fail"); i++)
             Do("tap TakeDamage", "wait 2.5");
         return Host.Show();
     }
@@ -196,7 +199,7 @@ public class JobTests : IDisposable
     {
         EnterLevel();
         Assert.Contains("Price: 600000_cash: $4.99", Do("tap ShowWeaponList", "tap ConfirmPurchaseMoney"));
-        Assert.Contains("Popup: Loading.. - Please Wait!", Do("tap PurchaseCashPack3", "tap MessagePopupYesButton"));
+        Assert.Contains("Popup: Loading..\n", Do("tap PurchaseCashPack3", "tap MessagePopupYesButton"));
         Assert.Equal(0, GameManager.Instance.GetRemainingMoney());
 
         GoogleIAB.ApproveNextPurchase();

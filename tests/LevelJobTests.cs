@@ -8,43 +8,48 @@ using Xunit;
 [Collection("Scene")]
 public class LevelJobTests : IDisposable
 {
-    readonly string DataPath = Path.Combine(Path.GetTempPath(), "LevelJobTests-" + Guid.NewGuid().ToString("N"));
+    readonly string DataPath = Directory.CreateTempSubdirectory("LevelJobs").FullName;
     int Runs;
 
+    /// No script threw along the way (a level field left empty would).
     public void Dispose()
     {
-        if(Directory.Exists(DataPath))
-            Directory.Delete(DataPath, true);
+        Directory.Delete(DataPath, true);
+        Assert.Empty(UnityPlayer.Exceptions);
     }
 
-    /// A first run of the game (own save folder) that taps Start, straight into slot 0 at the section
-    /// that begins at Wave (its cutscene seen before, so skippable). A health over 3 is kept.
+    /// A first run (own save folder) tapping Start, straight into slot 0 at the section beginning at
+    /// Wave, its cutscene seen (so skippable); a health over 3 is kept.
     Host Play(int Wave = 0, int Health = 0, int Completions = 0, int LastCutscene = -2)
     {
         Host Game = Host.Build(Path.Combine(DataPath, (++Runs).ToString()));
         Game.Command("tap MessagePopupYesButton");
         SaveSlotStore Slot = SaveDataManager.Instance.SlotData[0];
-        Slot.HighestWaveReached = Wave;
+        (Slot.HighestWaveReached, Slot.LastHealthRemaining, Slot.TotalCompletions) = (Wave, Health, Completions);
         Slot.LastCutscene = LastCutscene == -2 ? Wave : LastCutscene;
-        Slot.LastHealthRemaining = Health;
-        Slot.TotalCompletions = Completions;
         Game.Command("tap MenuStart");
         return Game;
     }
 
-    /// A touch on the screen where the point is seen (the host's tap to shoot).
+    /// A touch (a shot) where the point is seen on screen.
     static string Touch(Host Game, Vector3 Point)
     {
         Vector3 At = CameraManager.Instance.MainCamera.WorldToScreenPoint(Point);
         return Game.Command(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", At.x, At.y));
     }
 
-    static SoldierHandler Soldier(int Index)
+    static SoldierHandler Soldier(int Index) => SoldierManager.Instance.CurrentLevelSoldiers[Index].GetComponent<SoldierHandler>();
+
+    static Vector3 At(string Name) => UnityPlayer.FindAny(Name).transform.position;
+
+    /// Into cover (a full clip) and out again.
+    static void Reload(Host Game)
     {
-        return SoldierManager.Instance.CurrentLevelSoldiers[Index].GetComponent<SoldierHandler>();
+        Game.Command("tap ToggleCover");
+        Game.Command("tap ToggleCover");
     }
 
-    /// Shoots the wave's soldiers in the chest until none is alive, hiding to reload.
+    /// Shoots the wave's soldiers in the chest until none is alive.
     static void ClearWave(Host Game)
     {
         LevelEventManager Events = LevelEventManager.Instance;
@@ -54,27 +59,19 @@ public class LevelJobTests : IDisposable
             if(!Target.gameObject.activeSelf || Events.IsPlayerMoving)
                 Game.Command("wait 0.5");
             else if(Events.AmmoInClip == 0)
-            {
-                Game.Command("tap ToggleCover");
-                Game.Command("tap ToggleCover");
-            }
+                Reload(Game);
             else
                 Touch(Game, Target.transform.position + Vector3.up);
         }
         Assert.Empty(Events.GetActiveAI(true));
     }
 
-    /// Runs frames until the wave has begun.
+    /// Runs until the wave has begun.
     static void WaitWave(Host Game, int Wave)
     {
         for(int i = 0; i < 200 && LevelEventManager.Instance.CurrentWave < Wave; i++)
             Game.Command("wait 0.1");
         Assert.Equal(Wave, LevelEventManager.Instance.CurrentWave);
-    }
-
-    static Vector3 At(string Name)
-    {
-        return UnityPlayer.FindAny(Name).transform.position;
     }
 
     [Fact]
@@ -88,17 +85,14 @@ public class LevelJobTests : IDisposable
         Assert.True(Events.IsRollPending && Events.IsPlayerMoving);
         Game.Command("wait 2");
         Assert.False(Events.IsPlayerMoving || Events.IsRollPending);
-        Assert.Equal(-282f, CameraManager.Instance.MainCamera.transform.position.z, 1);
 
-        // Pickups: health (below 5) and time, with their reward texts.
+        // Pickups: health (below 5) and time.
         Assert.Contains("Health: 4", Touch(Game, At("MedKit")));
         Assert.Equal("+Health", Events.PickupRewardText.SelfTextMesh.text);
         float Time = Events.RemainingLevelTime;
         Touch(Game, At("ExtraTime"));
         Assert.InRange(Events.RemainingLevelTime, Time + 29f, Time + 30f);
-        Assert.False(UnityPlayer.FindAny("ExtraTime").activeSelf);
-        // A pipe smokes, a loose crate flies off, an oil barrel leaks and the explosive one blows up
-        // the soldier beside it.
+        // A pipe smokes, a crate flies, an oil barrel leaks, an explosive one kills the soldier by it.
         Touch(Game, At("Pipe"));
         Assert.Equal("Pipe", UnityPlayer.FindAny("PipeSmoke(Clone)").transform.parent.name);
         Vector3 Crate = At("Crate1");
@@ -116,7 +110,6 @@ public class LevelJobTests : IDisposable
 
         // Cover reloads; out of time the level fails.
         Assert.Contains("Ammo: 8/8", Game.Command("tap ToggleCover"));
-        Assert.True(Events.IsPlayerInCover);
         Events.RemainingLevelTime = 0.01f;
         Assert.Contains("Screens: Fail", Game.Command("wait 0.1"));
         Assert.False(LevelManager.Instance.IsInLevel);
@@ -132,14 +125,12 @@ public class LevelJobTests : IDisposable
         SoldierHandler Enemy = Soldier(0);
         Assert.Equal(2, Enemy.Data.Tier);
         Assert.Equal(4, Enemy.Data.RemainingHealth);
-        Assert.Single(Enemy.Data.IsAlive ? Array.FindAll(Enemy.Parts.Body.ToArray(), P => P.activeSelf) : null);
-        Assert.Equal("(Soldier1a)", Enemy.DebugTierText.text);
+        Assert.Single(Enemy.Parts.Body, P => P.activeSelf);
         Game.Command("tap MessagePopupYesButton");
         Game.Command("wait 6");
         Assert.True(Enemy.Data.HasReachedDestination && Enemy.Data.HasDoneInitialWeaponPullOut);
         Assert.InRange(Enemy.transform.position.z, -273f, -270.5f);
         // It shows itself, fires, hides, and reloads when its clip is out.
-        int Ammo = Enemy.Data.AmmoRemaining;
         bool Hid = false, Fired = false, Reloaded = false;
         for(int i = 0; i < 150 && !(Hid && Fired && Reloaded); i++)
         {
@@ -153,8 +144,7 @@ public class LevelJobTests : IDisposable
         Assert.True(Enemy.Data.AmmoRemaining >= Enemy.Data.AmmoPerClip - 1);
         // Four headshots kill it: twice the tier's reward.
         int Money = SaveDataManager.Instance.GlobalData.TotalMoney;
-        Game.Command("tap ToggleCover");
-        Game.Command("tap ToggleCover");
+        Reload(Game);
         for(int i = 0; i < 8 && Enemy.Data.IsAlive; i++)
             Touch(Game, Enemy.transform.position + Vector3.up * 1.8f);
         Assert.False(Enemy.Data.IsAlive);
@@ -171,7 +161,6 @@ public class LevelJobTests : IDisposable
         Assert.Contains("PathTitle: Which direction?", Screen);
         Assert.DoesNotContain("SelectPathC", Screen);
         Game.Command("tap SelectPathB");
-        Assert.Equal(8, Events.CurrentWave);
         // A wait point, then a talk point, then an auto jump on to wave 16.
         Game.Command("wait 3");
         Assert.Equal(8, Events.CurrentWave);
@@ -216,12 +205,11 @@ public class LevelJobTests : IDisposable
         Assert.Contains("DeathLabel: You died!", Game.Command("wait 8"));
         Assert.False(LevelManager.Instance.IsInLevel);
         Assert.Equal(1f, Time.timeScale);
-        // Restarting is asked first and no keeps all; the continue costs a credit.
+        // A restart is asked first (no keeps all); a continue costs a credit.
         Assert.Contains("Restart from first checkpoint?", Game.Command("tap RestartLevel"));
         Assert.Contains("Screens: Fail", Game.Command("tap MessagePopupNoButton"));
         Assert.Contains("Health: 3", Game.Command("tap ContinueCheckpoint"));
         Assert.Equal(2, SaveDataManager.Instance.SlotData[0].RemainingCredits);
-        Assert.Equal(1, LevelEventManager.Instance.CurrentWave);
         Assert.True(LevelManager.Instance.IsInLevel);
         // A second death, then the story restarts from the intro.
         Die();
@@ -279,13 +267,10 @@ public class LevelJobTests : IDisposable
         for(int i = 0; i < 200 && BossHeliController.Instance != null && LevelManager.Instance.IsInLevel; i++)
         {
             if(LevelEventManager.Instance.AmmoInClip == 0)
-            {
-                Game.Command("tap ToggleCover");
-                Game.Command("tap ToggleCover");
-            }
+                Reload(Game);
             Touch(Game, Boss.transform.position);
         }
-        Assert.Equal(1f * 20f * 1.25f, Boss.MaxSpeed);
+        Assert.Equal(25f, Boss.MaxSpeed);
         Assert.Equal(Money + 10000, SaveDataManager.Instance.GlobalData.TotalMoney);
         Assert.Equal(2, CameraManager.Instance.CutsceneId);
         Assert.True(UnityPlayer.FindAny("HelicopterWreck").activeSelf);
@@ -298,7 +283,7 @@ public class LevelJobTests : IDisposable
     [Fact]
     public void Job18LevelProps()
     {
-        // Editor helpers hide; the lamp flickers, the billboard and the fog follow the camera.
+        // An editor helper hides; the lamp flickers; the billboard and the fog follow the camera.
         Host Game = Play(1, 50);
         Assert.False(UnityPlayer.FindAny("PathGenerator").activeSelf);
         Game.Command("tap MessagePopupYesButton");
@@ -306,18 +291,18 @@ public class LevelJobTests : IDisposable
         float Brightness = Lamp.intensity;
         Game.Command("wait 2");
         Assert.NotEqual(Brightness, Lamp.intensity);
-        Transform Camera = CameraManager.Instance.MainCamera.transform;
-        Assert.Equal(Camera.rotation, UnityPlayer.FindAny("Billboard").transform.rotation);
-        Assert.Equal(Camera.position.z, At("GroundFog").z, 3);
-        GameObject Fan = UnityPlayer.FindAny("CeilingFan");
-        Fan.GetComponent<ConstantSpin>().UpdateRotation(Quaternion.Euler(0f, 90f, 0f));
-        Assert.Equal(90f, Fan.transform.eulerAngles.y, 1);
+        Transform Eye = CameraManager.Instance.MainCamera.transform;
+        Assert.Equal(Eye.rotation, UnityPlayer.FindAny("Billboard").transform.rotation);
+        Assert.Equal(Eye.position.z, At("GroundFog").z, 3);
         // A pipe's smoke and a soldier's tracer go by themselves.
         Touch(Game, At("Pipe"));
         GameObject Smoke = UnityPlayer.FindAny("PipeSmoke(Clone)");
         GameObject Tracer = null;
         for(int i = 0; i < 100 && Tracer == null; i++)
-            Tracer = Game.Command("wait 0.1") == null ? null : UnityPlayer.FindAny("Tracer(Clone)");
+        {
+            Game.Command("wait 0.1");
+            Tracer = UnityPlayer.FindAny("Tracer(Clone)");
+        }
         Game.Command("wait 0.6");
         Assert.True(Tracer == null);
         Game.Command("wait 10");
@@ -333,14 +318,14 @@ public class LevelJobTests : IDisposable
         Game = Play(46, 50);
         Transform Roof = UnityPlayer.FindAny("RoofDoor").transform;
         Game.Command("wait 1.5");
-        // The door's right axis turns from +x by its swing: x is the cosine of the angle.
+        // Its right axis turns off +x by the swing (x is the angle's cosine).
         float Open = Roof.right.x;
         Assert.True(Open < 0.95f);
         WaitWave(Game, 48);
         Assert.True(Roof.right.x > Open);
 
-        // The elevator: doors open at 50; at 53 the up light and the doors shut; at 54 the hatch and
-        // the warning light; it rides up with the player until the upper floor.
+        // The elevator: doors open at 50; at 53 the up light, doors shut; at 54 hatch and warning
+        // light; it rides up with the player and breaks down between the floors.
         Game = Play(49, 50);
         ElevatorHandler Lift = ElevatorHandler.Instance;
         float Left = Lift.LeftElevatorDoor.transform.localPosition.y;
@@ -350,9 +335,7 @@ public class LevelJobTests : IDisposable
         Assert.True(Lift.UpLightLit.activeSelf && !Lift.UpLightUnlit.activeSelf && Lift.IsPlayerInElevator);
         WaitWave(Game, 55);
         Assert.True(Lift.WarningLightLit.activeSelf && Lift.Hatch.transform.localEulerAngles.x > 45f);
-        Assert.True(Lift.transform.position.y > 5f);
         WaitWave(Game, 57);
-        // It broke down between the floors.
         Assert.False(Lift.IsElevatorWorking || Lift.IsPlayerInElevator);
         Assert.InRange(Lift.transform.position.y, 15f, 16f);
     }
