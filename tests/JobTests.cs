@@ -8,9 +8,8 @@ using Xunit;
 /// One test per job of the menus, armory, credits, options, services, saves and input, each driving
 /// the example's scene through the commands a player types.
 [Collection("Scene")]
-public class JobTests : IDisposable
+public class JobTests : SceneTest
 {
-    readonly string Folder = Directory.CreateTempSubdirectory("jobs").FullName;
     Host Game;
 
     /// A fresh device (no Google account signed in yet) starting the game for the first time.
@@ -20,17 +19,10 @@ public class JobTests : IDisposable
         Start();
     }
 
-    /// No script threw along the way (a scene field left empty would).
-    public void Dispose()
-    {
-        Directory.Delete(Folder, true);
-        Assert.Empty(UnityPlayer.Exceptions);
-    }
-
     /// Starts the game (again) on this test's save folder.
     void Start()
     {
-        Game = Host.Build(Folder);
+        Game = Host.Build(DataPath);
     }
 
     /// Runs the commands and returns the screen after the last.
@@ -242,7 +234,7 @@ public class JobTests : IDisposable
         Do("back", "tap BackscreenRate");
         Assert.Contains("https://play.google.com/store/apps/details?id=com.example.shooter", Application.OpenedURLs);
         Do("pause");
-        Assert.True(File.Exists(Path.Combine(Folder, "IABInventory.xml")));
+        Assert.True(File.Exists(Path.Combine(DataPath, "IABInventory.xml")));
         Do("tap BackscreenQuit");
         Assert.True(Game.HasQuit);
     }

@@ -6,17 +6,9 @@ using Xunit;
 
 /// The jobs that play the level (jobs.md 3-8 and 18), each from the start through the host's commands.
 [Collection("Scene")]
-public class LevelJobTests : IDisposable
+public class LevelJobTests : SceneTest
 {
-    readonly string DataPath = Directory.CreateTempSubdirectory("LevelJobs").FullName;
     int Runs;
-
-    /// No script threw along the way (a level field left empty would).
-    public void Dispose()
-    {
-        Directory.Delete(DataPath, true);
-        Assert.Empty(UnityPlayer.Exceptions);
-    }
 
     /// A first run (own save folder) tapping Start, straight into slot 0 at the section beginning at
     /// Wave, its cutscene seen (so skippable); a health over 3 is kept.

@@ -7,16 +7,8 @@ using Xunit;
 /// LevelManager's sections, respawns, completion and story resets on a small level of its own,
 /// and BezierCurve's points and lengths.
 [Collection("Scene")]
-public class LevelTests : IDisposable
+public class LevelTests : SceneTest
 {
-    readonly string DataPath = Path.Combine(Path.GetTempPath(), "LevelTests-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-        if(Directory.Exists(DataPath))
-            Directory.Delete(DataPath, true);
-    }
-
     /// A straight path along z, one unit a point.
     static BezierCurve Line(string Name, int Segments)
     {

@@ -6,16 +6,8 @@ using Xunit;
 
 /// Save data: the stores kept across a restart, the two joins and a new slot's defaults.
 [Collection("Scene")]
-public class SaveDataTests : IDisposable
+public class SaveDataTests : SceneTest
 {
-    readonly string DataPath = Path.Combine(Path.GetTempPath(), "SaveDataTests-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-        if(Directory.Exists(DataPath))
-            Directory.Delete(DataPath, true);
-    }
-
     /// A new scene (as a restart of the game) over the same save folder.
     SaveDataManager NewScene()
     {

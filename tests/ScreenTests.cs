@@ -9,9 +9,8 @@ using ScreenType = ScreenManager.ScreenType;
 
 /// Screens and the back key, the message box, the path prompt and the HUD time, reached as the game does.
 [Collection("Scene")]
-public class ScreenTests : IDisposable
+public class ScreenTests : SceneTest
 {
-    readonly string DataPath = Path.Combine(Path.GetTempPath(), "ScreenTests-" + Guid.NewGuid().ToString("N"));
     readonly ScreenManager Screens;
     readonly MessagePopupManager Popup;
     readonly PathSelectPopup Paths;
@@ -50,14 +49,6 @@ public class ScreenTests : IDisposable
         Hud.TimeLabel = Label();
         UnityPlayer.LoadScene();
         Screens.SetScreen(ScreenType.Menu, true);
-    }
-
-    public void Dispose()
-    {
-        // The player logs and swallows what a script throws.
-        Assert.Empty(UnityPlayer.Exceptions);
-        if(Directory.Exists(DataPath))
-            Directory.Delete(DataPath, true);
     }
 
     static UILabel Label()

@@ -7,16 +7,8 @@ using Xunit;
 /// Enemy soldiers: damage, death and its rewards, headshots, weapon timers, hiding and shots at
 /// the player.
 [Collection("Scene")]
-public class SoldierTests : IDisposable
+public class SoldierTests : SceneTest
 {
-    readonly string DataPath = Path.Combine(Path.GetTempPath(), "SoldierTests-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-        if(Directory.Exists(DataPath))
-            Directory.Delete(DataPath, true);
-    }
-
     /// A soldier SoldierManager builds at the menu, where LevelEventManager leaves it alone.
     static SoldierHandler NewSoldier(int Health, int Tier)
     {
