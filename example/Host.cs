@@ -54,9 +54,9 @@ public class Host
                 Touch(new Vector2(At(0), At(1)));
                 break;
             case "shoot":
-                Target = UnityPlayer.FindAny(Arg);
+                Target = GameObject.Find(Arg);
                 if(Target == null)
-                    return "No object named '" + Arg + "'.";
+                    return "Nothing named '" + Arg + "' is in the scene.";
                 Touch(CameraManager.Instance.MainCamera.WorldToScreenPoint(Target.transform.position));
                 break;
             case "hold":
