@@ -292,8 +292,8 @@ public static class LevelBuilder
         // In the warehouse, by wave 1's fight: barrels behind the soldiers, the pickups, a pipe
         // overhead and loose crates; the door (on at wave 2) closes the warehouse off.
         List<Rigidbody> Loose = Events.SceneRigidbodies;
-        Body(Box("ExplosiveBarrel", V(-2f, 0.5f, -271f), V(0.8f, 1f, 0.8f), "Barrel"), 20f, Loose).gameObject.AddComponent<BarrelHandler>();
-        Body(Box("OilBarrel", V(2f, 0.5f, -271f), V(0.8f, 1f, 0.8f), "Barrel"), 20f, Loose).gameObject.AddComponent<BarrelHandler>().BarrelType = BarrelHandler.Type.Oil;
+        Body(Box("ExplosiveBarrel", V(-0.8f, 0.5f, -271f), V(0.8f, 1f, 0.8f), "Barrel"), 20f, Loose).gameObject.AddComponent<BarrelHandler>();
+        Body(Box("OilBarrel", V(0.8f, 0.5f, -271f), V(0.8f, 1f, 0.8f), "Barrel"), 20f, Loose).gameObject.AddComponent<BarrelHandler>().BarrelType = BarrelHandler.Type.Oil;
         Body(Box("MedKit", V(-1.2f, 0.15f, -277f), V(0.5f, 0.3f, 0.4f), "MedKit"), 1f, Loose);
         Body(Box("ExtraTime", V(1.2f, 0.15f, -277f), V(0.4f, 0.3f, 0.4f), "ExtraTime"), 1f, Loose);
         for(int i = 1; i <= 2; i++)

@@ -144,6 +144,9 @@ public static class Scene
         UIRoot Root = Add<UIRoot>("UIRoot", null);
         Transform UI = Root.transform;
         Camera UICam = Add<Camera>("UICamera", UI);
+        // NGUI's camera: orthographic over the root's units, here the screen's pixels.
+        UICam.orthographic = true;
+        UICam.orthographicSize = Root.activeHeight / 2f;
         UICam.gameObject.AddComponent<UICamera>();
         Cameras.UICamera = UICam;
         ControlManager Control = Add<ControlManager>("ControlManager", UI);

@@ -80,8 +80,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public interface ISavedGameMetadata
     {
         string Filename { get; }
-        string Description { get; }
-        TimeSpan TotalTimePlayed { get; }
     }
 
     public class SavedGameMetadata : ISavedGameMetadata

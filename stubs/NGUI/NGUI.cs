@@ -185,12 +185,6 @@ public class UICamera : MonoBehaviour
                 Listener(Target);
     }
 
-    public static void DoubleClick(GameObject Target, Vector2? ScreenPos = null)
-    {
-        if(Aim(Target, ScreenPos))
-            Target.SendMessage("OnDoubleClick", SendMessageOptions.DontRequireReceiver);
-    }
-
     /// Sends OnDrag(Delta), Delta in screen pixels.
     public static void Drag(GameObject Target, Vector2 Delta, Vector2? ScreenPos = null)
     {

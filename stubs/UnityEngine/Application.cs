@@ -130,9 +130,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        internal static int Level;
-        public static void SetQualityLevel(int Index, bool ApplyExpensiveChanges = true) { Level = Index; }
-        public static int GetQualityLevel() { return Level; }
+        public static void SetQualityLevel(int Index, bool ApplyExpensiveChanges = true) { }
     }
 
     public static class RenderSettings

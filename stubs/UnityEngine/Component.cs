@@ -16,7 +16,6 @@ namespace UnityEngine
         public override string name { get { return Owner.name; } set { Owner.name = value; } }
         public string tag { get { return Owner.tag; } set { Owner.tag = value; } }
         public bool CompareTag(string Tag) { return Owner.tag == Tag; }
-        public Component GetComponent(Type T) { return Owner.GetComponent(T); }
         public T GetComponent<T>() { return Owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return Owner.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return Owner.GetComponentInParent<T>(); }

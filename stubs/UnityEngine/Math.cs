@@ -9,11 +9,9 @@ namespace UnityEngine
         internal const float Deg2Rad = (float)Math.PI / 180f;
         internal const float Rad2Deg = 180f / (float)Math.PI;
         public static float Abs(float V) { return Math.Abs(V); }
-        public static int Abs(int V) { return Math.Abs(V); }
         public static float Min(float A, float B) { return A < B ? A : B; }
         public static float Max(float A, float B) { return A > B ? A : B; }
         public static int Min(int A, int B) { return A < B ? A : B; }
-        public static int Max(int A, int B) { return A > B ? A : B; }
         internal static float Sqrt(float V) { return (float)Math.Sqrt(V); }
         public static float Clamp(float V, float Min, float Max) { return V < Min ? Min : V > Max ? Max : V; }
         public static int Clamp(int V, int Min, int Max) { return V < Min ? Min : V > Max ? Max : V; }
@@ -72,7 +70,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 A, Vector3 B) { return new Vector3(A.x - B.x, A.y - B.y, A.z - B.z); }
         public static Vector3 operator -(Vector3 A) { return new Vector3(-A.x, -A.y, -A.z); }
         public static Vector3 operator *(Vector3 A, float S) { return new Vector3(A.x * S, A.y * S, A.z * S); }
-        public static Vector3 operator *(float S, Vector3 A) { return A * S; }
         public static Vector3 operator /(Vector3 A, float S) { return new Vector3(A.x / S, A.y / S, A.z / S); }
         public static bool operator ==(Vector3 A, Vector3 B) { return (A - B).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector3 A, Vector3 B) { return !(A == B); }

@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         /// The other collider.
         public Collider collider;
-        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public static class Physics

@@ -80,7 +80,6 @@ namespace UnityEngine
             Resize(Width, Height);
         }
 
-        public Color GetPixel(int X, int Y) { return Pixels[Mathf.Clamp(Y, 0, height - 1) * width + Mathf.Clamp(X, 0, width - 1)]; }
         public void SetPixel(int X, int Y, Color C) { if(X >= 0 && Y >= 0 && X < width && Y < height) Pixels[Y * width + X] = C; }
         public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
         public void SetPixels(Color[] Colors) { Array.Copy(Colors, Pixels, Pixels.Length); }

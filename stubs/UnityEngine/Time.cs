@@ -17,9 +17,7 @@ namespace UnityEngine
         public static float deltaTime { get { return InFixed ? fixedDeltaTime : Delta; } }
         public static float unscaledDeltaTime { get { return UnscaledDelta; } }
         public static float time { get { return (float)(InFixed ? FixedNow : Now); } }
-        public static float fixedTime { get { return (float)FixedNow; } }
         public static float realtimeSinceStartup { get { return (float)Real; } }
-        public static float unscaledTime { get { return (float)Real; } }
 
         internal static void Reset()
         {

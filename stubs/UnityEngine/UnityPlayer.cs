@@ -46,7 +46,6 @@ namespace UnityEngine
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
             Physics.Colliders.Clear();
             Physics.Bodies.Clear();
-            QualitySettings.Level = 0;
             RenderSettings.ambientSkyColor = RenderSettings.ambientEquatorColor = RenderSettings.ambientGroundColor = new Color(0.5f, 0.5f, 0.5f);
         }
 
