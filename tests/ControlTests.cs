@@ -6,7 +6,6 @@ using Xunit;
 [Collection("Scene")]
 public class ControlTests : SceneTest
 {
-    Host Game;
     LevelEventManager Events;
 
     /// Into the level at wave 1, its talk closed, until the player may fire; the weapon equipped.
@@ -29,16 +28,6 @@ public class ControlTests : SceneTest
         WeaponManager.Instance.EquipWeapon(Weapon, false);
         Do("tap ToggleCover", "tap ToggleCover");
     }
-
-    string Do(params string[] Commands)
-    {
-        string Screen = null;
-        foreach(string Command in Commands)
-            Screen = Game.Command(Command);
-        return Screen;
-    }
-
-    static bool IsPlaying(string Sound) => SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].IsPlaying;
 
     static bool IsTaken(string Pickup) => !UnityPlayer.FindAny(Pickup).activeSelf;
 

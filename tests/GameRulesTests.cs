@@ -7,7 +7,6 @@ using Xunit;
 [Collection("Scene")]
 public class GameRulesTests : SceneTest
 {
-    Host Game;
 
     /// No Google account signed in.
     public GameRulesTests()
@@ -18,14 +17,6 @@ public class GameRulesTests : SceneTest
     static double Now => (DateTime.UtcNow - GameManager.Instance.EpochStart).TotalSeconds;
 
     static SaveSlotStore Slot(int Index) => SaveDataManager.Instance.SlotData[Index];
-
-    string Do(params string[] Commands)
-    {
-        string Screen = null;
-        foreach(string Command in Commands)
-            Screen = Game.Command(Command);
-        return Screen;
-    }
 
     /// The welcome closed, slot 0 played from wave 1, its talk closed.
     void Enter()

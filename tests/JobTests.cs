@@ -10,7 +10,6 @@ using Xunit;
 [Collection("Scene")]
 public class JobTests : SceneTest
 {
-    Host Game;
 
     /// A fresh device (no Google account signed in yet) starting the game for the first time.
     public JobTests()
@@ -23,15 +22,6 @@ public class JobTests : SceneTest
     void Start()
     {
         Game = Host.Build(DataPath);
-    }
-
-    /// Runs the commands and returns the screen after the last.
-    string Do(params string[] Commands)
-    {
-        string Screen = null;
-        foreach(string Command in Commands)
-            Screen = Game.Command(Command);
-        return Screen;
     }
 
     /// First run: the welcome closed, straight into slot 0, the intro cutscene watched and the first
@@ -52,11 +42,6 @@ public class JobTests : SceneTest
         for(int i = 0; i < 10 && !Host.Show().StartsWith("Screens: Fail"); i++)
             Do("tap TakeDamage", "wait 2.5");
         return Host.Show();
-    }
-
-    static bool IsPlaying(string Sound)
-    {
-        return SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].IsPlaying;
     }
 
     [Fact]

@@ -15,6 +15,21 @@ public class SceneCollection
 public abstract class SceneTest : IDisposable
 {
     protected readonly string DataPath = Directory.CreateTempSubdirectory("Scene").FullName;
+    protected Host Game;
+
+    /// Runs the commands and returns the screen after the last.
+    protected string Do(params string[] Commands)
+    {
+        string Screen = null;
+        foreach(string Command in Commands)
+            Screen = Game.Command(Command);
+        return Screen;
+    }
+
+    protected static bool IsPlaying(string Sound)
+    {
+        return SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].IsPlaying;
+    }
 
     public void Dispose()
     {
