@@ -358,8 +358,7 @@ public static class Scene
         S = Popup.Container.transform;
         Popup.TitleLabel = Label("PopupTitle", S);
         Popup.MessageLabel = Label("PopupMessage", S);
-        Popup.YesButton = Btn(Button.MessagePopupYesButton, S).gameObject;
-        Popup.YesLabel = Label("YesLabel", Popup.YesButton.transform);
+        Popup.YesLabel = Label("YesLabel", Btn(Button.MessagePopupYesButton, S).transform);
         Popup.NoButton = Btn(Button.MessagePopupNoButton, S).gameObject;
         Popup.NoLabel = Label("NoLabel", Popup.NoButton.transform);
 

@@ -19,16 +19,16 @@ public class BezierCurve : MonoBehaviour
     public List<int> TeleportPoints = new List<int>();
 
     /// <summary>
-    /// The point at t (0 to 1) along a segment. With EvenPace t is the share of the segment's
+    /// The point at T (0 to 1) along a segment. With EvenPace T is the share of the segment's
     /// length, so a walk that adds speed / GetLength each second moves at that speed; the
     /// cutscenes pass false and step the curve's own parameter by their timers.
     /// </summary>
-    public Vector3 GetPoint(float t, int Segment, bool EvenPace = true)
+    public Vector3 GetPoint(float T, int Segment, bool EvenPace = true)
     {
         if(EvenPace)
         {
             // Walks the segment in 20 straight steps up to the one holding the wanted length.
-            float Wanted = Mathf.Clamp01(t) * GetLength(Segment, 20);
+            float Wanted = Mathf.Clamp01(T) * GetLength(Segment, 20);
             Vector3 Last = GetPoint(0f, Segment, false);
 
             for(int i = 1; i <= 20; i++)
@@ -47,18 +47,18 @@ public class BezierCurve : MonoBehaviour
         }
 
         int First = Segment * 3;
-        float u = 1f - t;
+        float U = 1f - T;
 
-        return Points[First] * (u * u * u) + Points[First + 1] * (3f * u * u * t) +
-               Points[First + 2] * (3f * u * t * t) + Points[First + 3] * (t * t * t);
+        return Points[First] * (U * U * U) + Points[First + 1] * (3f * U * U * T) +
+               Points[First + 2] * (3f * U * T * T) + Points[First + 3] * (T * T * T);
     }
 
     /// <summary>
-    /// Faces along the segment at t, from the points just before and after it.
+    /// Faces along the segment at T, from the points just before and after it.
     /// </summary>
-    public Quaternion GetDirection(float t, int Segment)
+    public Quaternion GetDirection(float T, int Segment)
     {
-        return Quaternion.LookRotation(GetPoint(Mathf.Min(t + 0.01f, 1f), Segment) - GetPoint(Mathf.Max(t - 0.01f, 0f), Segment));
+        return Quaternion.LookRotation(GetPoint(Mathf.Min(T + 0.01f, 1f), Segment) - GetPoint(Mathf.Max(T - 0.01f, 0f), Segment));
     }
 
     /// <summary>

@@ -803,7 +803,6 @@ public class ButtonHandler : MonoBehaviour
                     // up.
                     GameManager.Instance.SetPauseState(true, false);
                     ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Armory, false);
-                    SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
                     break;
                 }
 
@@ -1275,7 +1274,6 @@ public class ButtonHandler : MonoBehaviour
                     else
                     {
                         ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Armory, false);
-                        SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
                     }
                     break;
                 }

@@ -860,7 +860,6 @@ public class GameManager : MonoBehaviour
     public void OpenArmory()
     {
         ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Armory);
-        SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
     }
 
     public void AskOpenArmoryYes()

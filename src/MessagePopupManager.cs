@@ -15,8 +15,6 @@ public class MessagePopupManager : MonoBehaviour
     public UILabel TitleLabel;
     /// The message text.
     public UILabel MessageLabel;
-    /// The yes button (a MessagePopupYesButton ButtonHandler).
-    public GameObject YesButton;
     /// The no button (a MessagePopupNoButton ButtonHandler), hidden for a one-button message.
     public GameObject NoButton;
     /// The yes button's text.
@@ -50,7 +48,6 @@ public class MessagePopupManager : MonoBehaviour
         YesLabel.text = YesText;
         NoLabel.text = NoText;
 
-        YesButton.SetActive(true);
         NoButton.SetActive(NoText != null);
         Container.SetActive(true);
     }

@@ -24,7 +24,11 @@ public class MuzzleFlash : MonoBehaviour
 
     void Update()
     {
-        if(RemainingTime > 0f && (RemainingTime -= Time.deltaTime) <= 0f)
+        if(RemainingTime <= 0f)
+            return;
+
+        RemainingTime -= Time.deltaTime;
+        if(RemainingTime <= 0f)
             Flash.SetActive(false);
     }
 }

@@ -67,6 +67,11 @@ public class ScreenManager : MonoBehaviour
         {
             ScreensBefore.Add(CurrentScreen);
         }
+        // Opening the armory marks it seen for the slot being played (the death sequence asks).
+        if(Type == ScreenType.Armory)
+        {
+            SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasViewedArmory = true;
+        }
         ShowScreen(Type, HideOthers);
     }
 
@@ -121,10 +126,10 @@ public class ScreenManager : MonoBehaviour
     {
         if(ScreensBefore.Count > 0)
         {
-            // Going back into the level ends the pause as the Resume button does.
+            // Going back into the level ends the pause that going back out of it began.
             if(ScreensBefore[ScreensBefore.Count - 1] == ScreenType.Ingame)
             {
-                GameManager.Instance.SetPauseState(false, !PathSelectPopup.Instance.Container.activeSelf);
+                GameManager.Instance.SetPauseState(false);
             }
             HideScreen(CurrentScreen, true);
         }

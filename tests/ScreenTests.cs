@@ -34,7 +34,6 @@ public class ScreenTests : SceneTest
             Screens.Containers.Add(new GameObject());
         Popup = Managers.AddComponent<MessagePopupManager>();
         Popup.Container = new GameObject();
-        Popup.YesButton = new GameObject();
         Popup.NoButton = new GameObject();
         Popup.TitleLabel = Label();
         Popup.MessageLabel = Label();
