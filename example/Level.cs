@@ -27,10 +27,8 @@ public static class LevelBuilder
 
     static GameObject Make(string Name, Vector3 Position, Transform Parent = null, bool Active = true)
     {
-        GameObject Go = new GameObject(Name);
-        Go.transform.SetParent(Parent ?? Root, false);
+        GameObject Go = Scene.Make(Name, Parent ?? Root, Active);
         Go.transform.position = Position;
-        Go.SetActive(Active);
         return Go;
     }
 

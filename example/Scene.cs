@@ -11,7 +11,7 @@ public static class Scene
     /// The sprite of the first button made for each action.
     static readonly Dictionary<Button, UISprite> Buttons = new Dictionary<Button, UISprite>();
 
-    static GameObject Make(string Name, Transform Parent, bool Active = true)
+    internal static GameObject Make(string Name, Transform Parent, bool Active = true)
     {
         GameObject Go = new GameObject(Name);
         if(Parent != null)

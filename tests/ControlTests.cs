@@ -12,10 +12,7 @@ public class ControlTests : SceneTest
     void Play(int Weapon = 1)
     {
         Game = Host.Build(DataPath);
-        Game.Command("tap MessagePopupYesButton");
-        SaveSlotStore Slot = SaveDataManager.Instance.SlotData[0];
-        (Slot.HighestWaveReached, Slot.LastCutscene) = (1, 1);
-        Do("tap MenuStart", "tap MessagePopupYesButton");
+        EnterWaveOne();
         Events = LevelEventManager.Instance;
         for(int i = 0; i < 100 && !Events.CanPlayerFire(); i++)
             Do("wait 0.1");

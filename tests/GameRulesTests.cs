@@ -18,14 +18,6 @@ public class GameRulesTests : SceneTest
 
     static SaveSlotStore Slot(int Index) => SaveDataManager.Instance.SlotData[Index];
 
-    /// The welcome closed, slot 0 played from wave 1, its talk closed.
-    void Enter()
-    {
-        Do("tap MessagePopupYesButton");
-        (Slot(0).HighestWaveReached, Slot(0).LastCutscene) = (1, 1);
-        Do("tap MenuStart", "tap MessagePopupYesButton");
-    }
-
     /// Closes the message, then buys the $10,000,000 pack in the armory.
     string BuyCash()
     {
@@ -77,7 +69,7 @@ public class GameRulesTests : SceneTest
         GoogleIABAgent.OnItemDataReady = null;
         UnityPlayer.Frame();
         Game = new Host();
-        Enter();
+        EnterWaveOne();
         Assert.Contains("You need an active internet connection", BuyCash());
 
         // The store's failure falls back on the cached items; its next answer is held back.
@@ -102,7 +94,7 @@ public class GameRulesTests : SceneTest
     public void AReceiptCountsOnlyForAListedProductWithThisPurchasesPayload()
     {
         Game = Host.Build(DataPath);
-        Enter();
+        EnterWaveOne();
         Action<GoogleIABReceipt> Completed = GoogleIABAgent.OnPurchaseCompleted;
         try
         {
@@ -139,7 +131,7 @@ public class GameRulesTests : SceneTest
     public void EachSectionKeepsItsOwnBestTime()
     {
         Game = Host.Build(DataPath);
-        Enter();
+        EnterWaveOne();
         Assert.Contains("New personal best time!", Checkpoint(100f));
         Assert.DoesNotContain("New personal best time!", Checkpoint(120f));
 
@@ -164,7 +156,7 @@ public class GameRulesTests : SceneTest
     public void TheRankAddsAccuracyHeadshotsAndTimeLeft(int Fired, int Hit, int Headshots, float Left, string Rank)
     {
         Game = Host.Build(DataPath);
-        Enter();
+        EnterWaveOne();
         LevelEventManager Events = LevelEventManager.Instance;
         (Events.TotalLevelShotsFired, Events.TotalLevelShotsHit, Events.TotalLevelHeadshots, Events.RemainingLevelTime) = (Fired, Hit, Headshots, Left);
 

@@ -26,6 +26,15 @@ public abstract class SceneTest : IDisposable
         return Screen;
     }
 
+    /// The welcome closed, slot 0 played from wave 1 (its cutscene seen), its talk closed.
+    protected void EnterWaveOne()
+    {
+        Do("tap MessagePopupYesButton");
+        SaveSlotStore Slot = SaveDataManager.Instance.SlotData[0];
+        (Slot.HighestWaveReached, Slot.LastCutscene) = (1, 1);
+        Do("tap MenuStart", "tap MessagePopupYesButton");
+    }
+
     protected static bool IsPlaying(string Sound)
     {
         return SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].IsPlaying;
