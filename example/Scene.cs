@@ -111,7 +111,8 @@ public static class Scene
         Cameras.SkyboxCamera = Skybox;
         Cameras.MenuAudioListener = Add<AudioListener>("MenuCamera", null);
 
-        // Sounds: one source per name the scripts play ("Name*3" is Name1..Name3).
+        // Sounds: one source per name the scripts play ("Name*3" is Name1..Name3), each with a blank clip
+        // of its name; music and ambience loop.
         Sound.MainAudioMixer = new AudioMixer();
         foreach(string Entry in ("MenuMusic IngameMusic OutsideAmbience BossMusic Cutscene1Music Cutscene2and3Music Cutscene4Music EndGameMusic " +
             "DeathMusic WomanScream CarScreech NoAmmoClick USPFire1 ShotgunFire1 USPReload ShotgunReload MP5Reload AK47Reload MinigunWarmUp " +
@@ -122,6 +123,9 @@ public static class Scene
             {
                 string Name = Parts[0] + (Parts.Length > 1 ? i.ToString() : string.Empty);
                 AudioSource Source = Add<AudioSource>(Name, Sound.transform);
+                bool Loops = Name.EndsWith("Music") || Name.EndsWith("Ambience");
+                Source.clip = new AudioClip { name = Name, length = Loops ? 120f : 2f };
+                Source.loop = Loops;
                 Sound.PlaySoundList.Add(new PlaySoundAudioData { Obj = Source.gameObject, Source = Source, RefName = Name });
             }
         }

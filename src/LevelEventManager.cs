@@ -390,8 +390,6 @@ public class LevelEventManager : MonoBehaviour
     {
         LevelManager.Instance.IsInLevel = false;
 
-        CameraManager.Instance.SetCameraMode(CameraManager.CameraMode.Cutscene);
-        
         ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Cutscene);
 
         // The cutscene can be skipped once the game has been finished, or when this wave's
@@ -436,6 +434,8 @@ public class LevelEventManager : MonoBehaviour
                 break;
             }
         }
+
+        CameraManager.Instance.SetCameraMode(CameraManager.CameraMode.Cutscene);
 
         while(CameraManager.Instance.CutsceneFinished == false)
             yield return null;

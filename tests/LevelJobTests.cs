@@ -75,6 +75,8 @@ public class LevelJobTests : SceneTest
         Game.Command("tap MessagePopupYesButton");
         Game.Command("tap DoTacticalRoll");
         Assert.True(Events.IsRollPending && Events.IsPlayerMoving);
+        // The level's music and the footsteps of the move.
+        Assert.True(IsPlaying("IngameMusic") && Array.Exists(new[] { 1, 2, 3, 4, 5 }, i => IsPlaying("Stone" + i)));
         Game.Command("wait 2");
         Assert.False(Events.IsPlayerMoving || Events.IsRollPending);
 
@@ -217,6 +219,7 @@ public class LevelJobTests : SceneTest
         // The intro: captions, dialogue and the van, not skippable the first time.
         Host Game = Play(LastCutscene: -1);
         Assert.Contains("CutsceneCaption: 10:27PM / Westfall Industrial", Game.Command("show"));
+        Assert.True(IsPlaying("Cutscene1Music"));
         Assert.Contains("Nothing named", Game.Command("tap CutsceneSkip"));
         Vector3 Van = At("Van");
         Assert.Contains("Britney:", Game.Command("wait 12"));
@@ -243,6 +246,7 @@ public class LevelJobTests : SceneTest
         Host Game = Play(82, 100);
         BossHeliController Boss = BossHeliController.Instance;
         Assert.Same(Boss.transform, CameraManager.Instance.CutsceneBeziers[1].LookTowards[0]);
+        Assert.True(IsPlaying("Cutscene2and3Music") && !IsPlaying("Cutscene1Music"));
         Assert.Contains("Skip Cutscene", Game.Command("tap CutsceneSkip"));
         Game.Command("tap MessagePopupYesButton");
         Assert.Contains("BossHealthBar", Game.Command("wait 10"));

@@ -37,7 +37,7 @@ public abstract class SceneTest : IDisposable
 
     protected static bool IsPlaying(string Sound)
     {
-        return SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].IsPlaying;
+        return SoundManager.Instance.PlaySoundList[SoundManager.Instance.GetSoundIdByRefName(Sound)].Source.isPlaying;
     }
 
     public void Dispose()
