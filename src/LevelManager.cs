@@ -150,6 +150,13 @@ public class LevelManager : MonoBehaviour
         LevelEventManager.Instance.CleanupParticles();
         UIBulletHoleManager.Instance.CleanupBulletHoles();
 
+        // An open path prompt closes with the level, and its pause ends.
+        if(PathSelectPopup.Instance.Container.activeSelf)
+        {
+            PathSelectPopup.Instance.Container.SetActive(false);
+            GameManager.Instance.SetPauseState(false);
+        }
+
         if(IsWaveReset)
             LevelEventManager.Instance.LevelReset();
     }

@@ -137,7 +137,8 @@ public class ScreenManager : MonoBehaviour
         {
             SetScreen(ScreenType.Backscreen, true);
         }
-        else if(CurrentScreen == ScreenType.Ingame)
+        // In a level the pause opens only while no message and no checkpoint screen holds the level.
+        else if(CurrentScreen == ScreenType.Ingame && !MessagePopupManager.Instance.Container.activeSelf && !CheckpointScreenManager.Instance.Container.activeSelf)
         {
             GameManager.Instance.SetPauseState(true, false);
             SetScreen(ScreenType.Options, true);

@@ -25,13 +25,14 @@ public class JobTests : SceneTest
     }
 
     /// First run: the welcome closed, straight into slot 0, the intro cutscene watched and the first
-    /// talk answered.
-    void EnterLevel()
+    /// talk answered (or left open).
+    void EnterLevel(bool AnswerTalk = true)
     {
         Do("tap MessagePopupYesButton", "tap MenuStart");
         for(int i = 0; i < 120 && !Host.Show().StartsWith("Screens: Ingame\nPopup:"); i++)
             Do("wait 1");
-        Do("tap MessagePopupYesButton");
+        if(AnswerTalk)
+            Do("tap MessagePopupYesButton");
     }
 
     /// Walks to the first wave's end and takes hits there (the soldiers may land some too) until the
@@ -205,7 +206,12 @@ public class JobTests : SceneTest
     [Fact]
     public void Job15_PausesResumesAndLeaves()
     {
-        EnterLevel();
+        // The back key opens no pause over the talk that holds the level.
+        EnterLevel(false);
+        float Clock = LevelEventManager.Instance.RemainingLevelTime;
+        Assert.StartsWith("Screens: Ingame\nPopup:", Do("back", "wait 1"));
+        Assert.Equal(Clock, LevelEventManager.Instance.RemainingLevelTime);
+        Do("tap MessagePopupYesButton");
         Assert.Contains("Screens: Options", Do("back"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("Screens: Ingame", Do("tap Resume"));

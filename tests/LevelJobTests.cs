@@ -177,6 +177,10 @@ public class LevelJobTests : SceneTest
         Assert.Equal(1, LevelManager.Instance.ActiveCheckpointSection);
         Assert.Equal(18, Events.CurrentWave);
         Assert.Contains("Climb ladder?", Game.Command("wait 2.5"));
+        // Leaving the level closes the prompt and its pause.
+        Game.Command("back");
+        Assert.DoesNotContain("Climb ladder?", Game.Command("tap QuitToMenu"));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
