@@ -220,7 +220,12 @@ public class ControlManager : MonoBehaviour
         //Grab last known touch screen location
         Vector3 LastKnownPosition = UICamera.lastEventPosition;
 
-        if(GameManager.Instance.UseHigherCrosshair)
+        if(GameManager.Instance.SelectedControlMethod != GameManager.ControlMethod.TapScreen)
+        {
+            // Outside tap mode the crosshair aims: its NGUI position back in screen pixels.
+            LastKnownPosition = new Vector2(CrosshairPos.x / GameManager.Instance.NGUIScreenSizeFactor().x + NGUITools.screenSize.x / 2f, CrosshairPos.y / GameManager.Instance.NGUIScreenSizeFactor().y + NGUITools.screenSize.y / 2f);
+        }
+        else if(GameManager.Instance.UseHigherCrosshair)
         {
             // The higher-crosshair option aims 160 screen pixels above the touch point.
             LastKnownPosition = new Vector2(LastKnownPosition.x, LastKnownPosition.y + 160f);

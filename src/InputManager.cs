@@ -2,14 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Input axes the game sets itself (tilt). An axis it never set reads the device's axis, such as
-/// a connected controller's stick.
+/// Input axes the game sets itself (tilt), each held for the frame it was set in. An axis it does
+/// not keep setting reads the device's axis, such as a connected controller's stick.
 /// </summary>
 public class InputManager : MonoBehaviour
 {
     public static InputManager Instance;
 
     private Dictionary<string, float> Axes = new Dictionary<string, float>();
+    private Dictionary<string, int> AxisFrames = new Dictionary<string, int>();
 
     void Awake()
     {
@@ -19,11 +20,12 @@ public class InputManager : MonoBehaviour
     public void SetAxis(string AxisName, float Value)
     {
         Axes[AxisName] = Value;
+        AxisFrames[AxisName] = Time.frameCount;
     }
 
     public float GetAxis(string AxisName)
     {
         float Value;
-        return Axes.TryGetValue(AxisName, out Value) ? Value : Input.GetAxis(AxisName);
+        return Axes.TryGetValue(AxisName, out Value) && AxisFrames[AxisName] == Time.frameCount ? Value : Input.GetAxis(AxisName);
     }
 }

@@ -112,4 +112,34 @@ public class ControlTests : SceneTest
         Do("drag 5000 0");
         Assert.Equal(new Vector2(640f, 0f), ControlManager.Instance.CrosshairPos);
     }
+
+    /// Outside tap mode the fire button shoots through the crosshair, which stays where it is.
+    [Fact]
+    public void TheFireButtonShootsWhereTheCrosshairIs()
+    {
+        Play();
+        Do("back", "tap SetControlMethodScreenDrag", "tap Resume");
+        Transform Crate = UnityPlayer.FindAny("Crate2").transform;
+        Vector3 Start = Crate.position;
+        Vector2 At = CameraManager.Instance.MainCamera.WorldToScreenPoint(Start);
+        Do($"drag {(int)At.x - Screen.width / 2} {(int)At.y - Screen.height / 2}");
+        Vector2 Aim = ControlManager.Instance.CrosshairPos;
+        Do("hold", "wait 0.2", "release", "wait 0.5");
+        Assert.NotEqual(Start, Crate.position);
+        Assert.Equal(Aim, ControlManager.Instance.CrosshairPos);
+    }
+
+    /// An axis tilt set is the device's again once tilt stops setting it: after a switch to the
+    /// joystick nothing drifts and the stick aims.
+    [Fact]
+    public void AfterTiltTheStickAimsAgain()
+    {
+        Play();
+        Do("back", "tap SetControlMethodTilt", "tap Resume", "tilt 0.2 0 -1", "back", "tap SetControlMethodJoystick", "tap Resume");
+        Vector2 Aim = ControlManager.Instance.CrosshairPos;
+        Do("wait 0.5");
+        Assert.Equal(Aim, ControlManager.Instance.CrosshairPos);
+        Do("stick -1 0", "wait 0.1");
+        Assert.True(ControlManager.Instance.CrosshairPos.x < Aim.x);
+    }
 }

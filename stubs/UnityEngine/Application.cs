@@ -69,12 +69,12 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27 }
 
-    /// The host sets what the device reports.
+    /// The host sets what the device reports; at rest it lies face up (acceleration (0, 0, -1)).
     public static class Input
     {
         static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
         static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-        public static Vector3 acceleration { get; private set; }
+        public static Vector3 acceleration { get; private set; } = new Vector3(0f, 0f, -1f);
         public static float GetAxis(string Name) { return Axes.TryGetValue(Name, out float V) ? V : 0f; }
         public static bool GetKeyDown(KeyCode Key) { return KeysDown.Contains(Key); }
         public static void SetAcceleration(Vector3 Value) { acceleration = Value; }
@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             Axes.Clear();
             KeysDown.Clear();
-            acceleration = Vector3.zero;
+            acceleration = new Vector3(0f, 0f, -1f);
         }
     }
 
