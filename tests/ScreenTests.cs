@@ -33,7 +33,7 @@ public class ScreenTests : SceneTest
         foreach(ScreenType Type in Enum.GetValues<ScreenType>())
             Screens.Containers.Add(new GameObject());
         Popup = Managers.AddComponent<MessagePopupManager>();
-        Popup.Container = new GameObject();
+        Popup.Container = Hidden();
         Popup.NoButton = new GameObject();
         Popup.TitleLabel = Label();
         Popup.MessageLabel = Label();
@@ -44,10 +44,19 @@ public class ScreenTests : SceneTest
         Paths.PathCButton = new GameObject();
         Paths.TitleLabel = Paths.PathALabel = Paths.PathBLabel = Paths.PathCLabel = Label();
         Paths.PathAIcon = Paths.PathBIcon = Paths.PathCIcon = new GameObject().AddComponent<UISprite>();
+        Managers.AddComponent<CheckpointScreenManager>().Container = Hidden();
         Hud = Managers.AddComponent<LevelUIManager>();
         Hud.TimeLabel = Label();
         UnityPlayer.LoadScene();
         Screens.SetScreen(ScreenType.Menu, true);
+    }
+
+    /// A closed screen's container.
+    static GameObject Hidden()
+    {
+        GameObject Container = new GameObject();
+        Container.SetActive(false);
+        return Container;
     }
 
     static UILabel Label()
