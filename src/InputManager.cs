@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Input axes the game sets itself (tilt), each held for the frame it was set in. An axis it does
-/// not keep setting reads the device's axis, such as a connected controller's stick.
+/// Input axes the game sets itself (tilt), each held for the frame it was set in and the next, so
+/// the order of the scripts' updates does not matter. An axis it does not keep setting reads the
+/// device's axis, such as a connected controller's stick.
 /// </summary>
 public class InputManager : MonoBehaviour
 {
@@ -26,6 +27,6 @@ public class InputManager : MonoBehaviour
     public float GetAxis(string AxisName)
     {
         float Value;
-        return Axes.TryGetValue(AxisName, out Value) && AxisFrames[AxisName] == Time.frameCount ? Value : Input.GetAxis(AxisName);
+        return Axes.TryGetValue(AxisName, out Value) && Time.frameCount - AxisFrames[AxisName] <= 1 ? Value : Input.GetAxis(AxisName);
     }
 }
