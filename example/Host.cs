@@ -54,10 +54,12 @@ public class Host
                 Touch(new Vector2(At(0), At(1)));
                 break;
             case "shoot":
-                Target = GameObject.Find(Arg);
+                // The first active one of that name that is alive and in front of the camera.
+                Camera Eye = CameraManager.Instance.MainCamera;
+                Target = UnityPlayer.FindAny(Arg, Go => Go.activeInHierarchy && (Go.GetComponent<SoldierHandler>() == null || Go.GetComponent<SoldierHandler>().Data.IsAlive) && Eye.WorldToScreenPoint(Go.transform.position).z > 0f);
                 if(Target == null)
                     return "Nothing named '" + Arg + "' is in the scene.";
-                Touch(CameraManager.Instance.MainCamera.WorldToScreenPoint(Target.transform.position));
+                Touch(Eye.WorldToScreenPoint(Target.transform.position));
                 break;
             case "hold":
             case "release":

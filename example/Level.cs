@@ -300,7 +300,7 @@ public static class LevelBuilder
         Events.WarehouseDoor = Box("WarehouseDoor", V(0f, 2.5f, -266f), V(10f, 5f, 0.3f)).AddComponent<WarehouseDoorHandler>();
         JitterLamp Lamp = Add<JitterLamp>("Lamp", V(0f, 4f, -284f));
         Lamp.SelfLight = Lamp.gameObject.AddComponent<Light>();
-        Add<ConstantSpin>("CeilingFan", V(0f, 4.5f, -286f));
+        Add<ConstantSpin>("CeilingFan", V(0f, 4.5f, -286f)).RotationSpeed = V(0f, 180f, 0f);
         Add<CopyMainCamera>("Billboard", V(6f, 3f, -262f)).TargetCamera = Cameras.MainCamera;
         CopyTransform Fog = Add<CopyTransform>("GroundFog", V(0f, 0.1f, -290f));
         Fog.TargetTransform = MainCamera;

@@ -272,6 +272,7 @@ public static class Scene
         Game.MoreCashOverlay = Make("MoreCashOverlay", S, false);
         for(int i = 0; i < 3; i++)
             Game.PriceHandlers.Add(Price(Btn(Button.PurchaseCashPack1 + i, Game.MoreCashOverlay.transform), new[] { "100000_cash", "250000_cash", "600000_cash" }[i]));
+        Sprite("CloseMoreCash", Game.MoreCashOverlay.transform, "Button").gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(Game, "HideMoreCashOverlay"));
 
         // Ingame: the HUD
         S = Screen(Screens, "Ingame", UI);

@@ -346,8 +346,8 @@ public class GameManager : MonoBehaviour
     public void ScheduleOneSignalCreditsReadyNotification()
     {
         // Only one reminder is scheduled at a time, until CancelOneSignalCreditReadyNotification
-        // resets the flag.
-        if (IsOneSignalNotificationWanted)
+        // resets the flag, and none while recharge notifications are off.
+        if (IsOneSignalNotificationWanted || !SaveDataManager.Instance.SettingsData.SendRechargeNotifications)
         {
             return;
         }

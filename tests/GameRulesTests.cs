@@ -117,6 +117,20 @@ public class GameRulesTests : SceneTest
         Assert.Contains("Popup: $10,000,000 Cash Purchased!", BuyCash());
     }
 
+    /// The recharge reminder goes out on quit only while it and the other notifications are on.
+    [Theory]
+    [InlineData("EnableRechargeNotifications", 1)]
+    [InlineData("DisableRechargeNotifications", 0)]
+    [InlineData("DisableOtherNotifications", 0)]
+    public void TheRechargeReminderIsPostedOnlyWhileNotificationsAreOn(string Toggle, int Posted)
+    {
+        Game = Host.Build(DataPath);
+        Do("tap MessagePopupYesButton", "tap MenuOptions", "tap " + Toggle);
+        GameManager.Instance.AddCredits(-1, 0);
+        Do("quit");
+        Assert.Equal(Posted, OneSignal.Notifications.Count);
+    }
+
     /// The checkpoint screen for a level time, once shown in full.
     string Checkpoint(float Time)
     {

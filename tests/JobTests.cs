@@ -95,6 +95,7 @@ public class JobTests : SceneTest
         Assert.Contains("Popup: Purchase Snub Revolver?", Do("tap PurchaseWeapon0"));
         Assert.Contains("Popup: Not enough cash!", Do("tap MessagePopupYesButton"));
         Assert.Contains("Price: 100000_cash: $0.99", Do("tap MessagePopupYesButton"));
+        Assert.DoesNotContain("Price:", Do("tap CloseMoreCash", "show"));
 
         GameManager.Instance.AddMoney(5000);
         Shop = Do("tap PurchaseWeapon0", "tap MessagePopupYesButton");

@@ -283,14 +283,17 @@ public class LevelJobTests : SceneTest
     [Fact]
     public void Job18LevelProps()
     {
-        // An editor helper hides; the lamp flickers; the billboard and the fog follow the camera.
+        // An editor helper hides; the lamp flickers, the fan turns; the billboard and the fog follow the camera.
         Host Game = Play(1, 50);
         Assert.False(UnityPlayer.FindAny("PathGenerator").activeSelf);
         Game.Command("tap MessagePopupYesButton");
         Light Lamp = UnityPlayer.FindAny("Lamp").GetComponent<Light>();
         float Brightness = Lamp.intensity;
+        Transform Fan = UnityPlayer.FindAny("CeilingFan").transform;
+        Quaternion Turn = Fan.rotation;
         Game.Command("wait 2");
         Assert.NotEqual(Brightness, Lamp.intensity);
+        Assert.NotEqual(Turn, Fan.rotation);
         Transform Eye = CameraManager.Instance.MainCamera.transform;
         Assert.Equal(Eye.rotation, UnityPlayer.FindAny("Billboard").transform.rotation);
         Assert.Equal(Eye.position.z, At("GroundFog").z, 3);

@@ -148,4 +148,20 @@ public class SoldierTests : SceneTest
         Soldier.FireWeapon(true);
         Assert.Equal(Health - 1, Events.HealthRemaining);
     }
+
+    [Fact]
+    public void ShootAimsAtTheFirstLivingSoldierOfThatName()
+    {
+        Game = Host.Build(DataPath);
+        EnterWaveOne();
+        List<GameObject> Soldiers = SoldierManager.Instance.CurrentLevelSoldiers;
+        SoldierHandlerData First = Soldiers[0].GetComponent<SoldierHandler>().Data, Second = Soldiers[1].GetComponent<SoldierHandler>().Data;
+        Do("wait 6");
+        for(int i = 0; i < 8 && First.IsAlive; i++)
+            Do("shoot Soldier(Clone)");
+        int Health = Second.RemainingHealth;
+        // The dead one stays in the scene; the wave's second is hit.
+        Do("shoot Soldier(Clone)");
+        Assert.Equal(Health - 1, Second.RemainingHealth);
+    }
 }

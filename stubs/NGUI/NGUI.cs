@@ -1,5 +1,6 @@
-// Stand-in for the NGUI UI framework: widgets, panels, tweens and the UI camera keep their state and draw nothing.
+// Stand-in for the NGUI UI framework: widgets, panels, tweens and the UI camera keep their state and draw nothing; buttons run their onClick.
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -148,6 +149,33 @@ public class TweenAlpha : UITweener
         if(Rect != null)
             Rect.alpha = Mathf.Lerp(from, to, Factor);
     }
+}
+
+/// A button: a click runs its onClick delegates.
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    void OnClick()
+    {
+        foreach(EventDelegate Delegate in onClick)
+            Delegate.Execute();
+    }
+}
+
+/// A method of a script, called by name (as the editor's drop-downs wire it).
+public class EventDelegate
+{
+    readonly MonoBehaviour Target;
+    readonly string MethodName;
+
+    public EventDelegate(MonoBehaviour Target, string MethodName)
+    {
+        this.Target = Target;
+        this.MethodName = MethodName;
+    }
+
+    public void Execute() { Target.Call(MethodName); }
 }
 
 /// The UI camera: put it on the UI's Camera object. The static entries are how the host delivers a

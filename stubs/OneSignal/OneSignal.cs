@@ -53,10 +53,11 @@ public static class OneSignal
     public static void EnableSound(bool Enable) { IsSoundEnabled = Enable; }
 
     /// Keeps the notification and calls OnSuccess, or calls OnFailure with {"errors": [reason]}:
-    /// include_player_ids must list only this device's player id, send_after (if given) must be a date.
+    /// this device must be subscribed, include_player_ids must list only its player id, send_after
+    /// (if given) must be a date.
     public static void PostNotification(Dictionary<string, object> Data, Action<Dictionary<string, object>> OnSuccess, Action<Dictionary<string, object>> OnFailure)
     {
-        string Error = null;
+        string Error = IsSubscribed ? null : "this device is unsubscribed";
         int Recipients = 0;
         object Value;
         if(!Data.TryGetValue("include_player_ids", out Value) || !(Value is IEnumerable Ids) || Value is string)

@@ -98,11 +98,11 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// Finds a GameObject by name, active or not.
-        public static GameObject FindAny(string Name)
+        /// Finds a GameObject by name, active or not; the first that Match accepts, if given.
+        public static GameObject FindAny(string Name, Predicate<GameObject> Match = null)
         {
             foreach(GameObject Go in Objects)
-                if(Go.name == Name)
+                if(Go.name == Name && (Match == null || Match(Go)))
                     return Go;
             return null;
         }
