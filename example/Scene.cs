@@ -341,6 +341,7 @@ public static class Scene
         Checkpoint.EarningsLabel = Label("CheckpointEarnings", S);
         Checkpoint.RankLabel = Label("CheckpointRank", S);
         Checkpoint.LeaderboardRankLabel = Label("CheckpointLeaderboardRank", S);
+        Checkpoint.LeaderboardRankLabel.gameObject.AddComponent<ButtonHandler>().ButtonActionType = Button.MenuOnlineConnect;
         Btns(S, Button.CheckpointContinue, Button.CheckpointMenu, Button.ModeSelection);
 
         // The path prompt

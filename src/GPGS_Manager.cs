@@ -47,8 +47,12 @@ public class GPGS_Manager : MonoBehaviour
         Instance.UpdateUserStats();
         Instance.OnAuthenticationStateChanged();
         // This assumes CheckpointScreenManager.Instance already exists when login succeeds. If the
-        // login completes before that manager wakes, this line throws.
-        CheckpointScreenManager.Instance.UpdateCheckpointLeaderboard();
+        // login completes before that manager wakes, this line throws. Only a sign-in made while
+        // the checkpoint screen shows sends that checkpoint's time.
+        if (CheckpointScreenManager.Instance.Container.activeInHierarchy)
+        {
+            CheckpointScreenManager.Instance.UpdateCheckpointLeaderboard();
+        }
     };
     public event Action OnLoginFailed = delegate
     {

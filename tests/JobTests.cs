@@ -18,9 +18,11 @@ public class JobTests : SceneTest
         Start();
     }
 
-    /// Starts the game (again) on this test's save folder.
+    /// Starts the game (again) on this test's save folder; the Google Play stand-in reads its file
+    /// again, as a new run does.
     void Start()
     {
+        PlayGamesPlatform.StorePath = PlayGamesPlatform.StorePath;
         Game = Host.Build(DataPath);
     }
 
@@ -170,7 +172,7 @@ public class JobTests : SceneTest
         Start();
         Menu = Do("wait 0.1");
         Assert.True(GPGS_Manager.Instance.IsAuthenticated);
-        Assert.Contains("Rival\nTopTime2: 00:01:05:43", Menu);
+        Assert.Contains("Rival\nTopTime1: 00:01:05:43", Menu);
     }
 
     [Fact]

@@ -170,6 +170,8 @@ public class LevelJobTests : SceneTest
         Screen = Game.Command("wait 8");
         Assert.Contains("CheckpointRank: Rank: ", Screen);
         Assert.Contains("New personal best time! / Tap here to Connect to Google Play", Screen);
+        Game.Command("tap CheckpointLeaderboardRank");
+        Assert.Contains("Your best leaderboard rank for this checkpoint: 1st", Game.Command("wait 8"));
         Assert.Contains("Hold on!", Game.Command("tap CheckpointContinue"));
         Game.Command("tap MessagePopupNoButton");
         Game.Command("tap MessagePopupYesButton");

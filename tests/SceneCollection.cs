@@ -17,6 +17,12 @@ public abstract class SceneTest : IDisposable
     protected readonly string DataPath = Directory.CreateTempSubdirectory("Scene").FullName;
     protected Host Game;
 
+    /// The Google Play stand-in keeps its file in this test's folder too.
+    protected SceneTest()
+    {
+        GooglePlayGames.PlayGamesPlatform.StorePath = Path.Combine(DataPath, "GooglePlayGames", "service.json");
+    }
+
     /// Runs the commands and returns the screen after the last.
     protected string Do(params string[] Commands)
     {

@@ -1,6 +1,7 @@
-// Stand-in for Google Play Games services (sign-in, leaderboards, achievements, saved games), in memory: configuration, result and saved-game types.
+// Stand-in for Google Play Games services (sign-in, leaderboards, achievements, saved games), kept in a file of its own: configuration, result and saved-game types.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi
@@ -84,13 +85,13 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public class SavedGameMetadata : ISavedGameMetadata
     {
-        public string Filename { get; internal set; }
-        public string Description { get; internal set; }
-        public TimeSpan TotalTimePlayed { get; internal set; }
-        public byte[] CoverImage { get; internal set; }
+        [JsonInclude] public string Filename { get; internal set; }
+        [JsonInclude] public string Description { get; internal set; }
+        [JsonInclude] public TimeSpan TotalTimePlayed { get; internal set; }
+        [JsonInclude] public byte[] CoverImage { get; internal set; }
         /// Open from OpenWithAutomaticConflictResolution until committed.
         public bool IsOpen { get; internal set; }
-        internal byte[] Data = new byte[0];
+        [JsonInclude] internal byte[] Data = new byte[0];
     }
 
     public class SavedGameMetadataUpdate
@@ -122,13 +123,13 @@ namespace GooglePlayGames.BasicApi.SavedGame
     /// Saved games by file name. Only one copy of each exists, so there is never a conflict.
     public class PlayGamesSavedGameClient : ISavedGameClient
     {
-        internal static readonly Dictionary<string, SavedGameMetadata> Games = new Dictionary<string, SavedGameMetadata>();
+        internal static Dictionary<string, SavedGameMetadata> Games { get { return PlayGamesPlatform.Service.Games; } }
 
         /// Prints the list the screen would show; the player closes it.
         public void ShowSelectSavedGameUI(string Title, uint MaxDisplayedSavedGames, bool ShowCreateSaveUI, bool ShowDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> Callback)
         {
             Debug.Log("[Google Play] " + Title + ": " + (Games.Count == 0 ? "no saved games" : string.Join(", ", Games.Keys)));
-            Callback(SelectUIStatus.UserClosedUI, null);
+            PlayGamesPlatform.Answer(() => Callback(SelectUIStatus.UserClosedUI, null));
         }
 
         /// Opens the saved game, making an empty one if there is none by that name.
@@ -137,7 +138,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
             if(!Games.ContainsKey(Filename))
                 Games[Filename] = new SavedGameMetadata { Filename = Filename };
             Games[Filename].IsOpen = true;
-            Callback(SavedGameRequestStatus.Success, Games[Filename]);
+            PlayGamesPlatform.Save();
+            SavedGameMetadata Game = Games[Filename];
+            PlayGamesPlatform.Answer(() => Callback(SavedGameRequestStatus.Success, Game));
         }
 
         public void CommitUpdate(ISavedGameMetadata Metadata, SavedGameMetadataUpdate Update, byte[] Data, Action<SavedGameRequestStatus, ISavedGameMetadata> Callback)
@@ -145,7 +148,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
             SavedGameMetadata Game = Metadata as SavedGameMetadata;
             if(Game == null || !Game.IsOpen)
             {
-                Callback(SavedGameRequestStatus.BadInputError, Metadata);
+                PlayGamesPlatform.Answer(() => Callback(SavedGameRequestStatus.BadInputError, Metadata));
                 return;
             }
             Game.Data = Data;
@@ -153,21 +156,23 @@ namespace GooglePlayGames.BasicApi.SavedGame
             Game.TotalTimePlayed = Update.PlayedTime ?? Game.TotalTimePlayed;
             Game.CoverImage = Update.PngCoverImage ?? Game.CoverImage;
             Game.IsOpen = false;
-            Callback(SavedGameRequestStatus.Success, Game);
+            PlayGamesPlatform.Save();
+            PlayGamesPlatform.Answer(() => Callback(SavedGameRequestStatus.Success, Game));
         }
 
         public void ReadBinaryData(ISavedGameMetadata Metadata, Action<SavedGameRequestStatus, byte[]> Callback)
         {
             SavedGameMetadata Game = Metadata as SavedGameMetadata;
             if(Game == null || !Game.IsOpen)
-                Callback(SavedGameRequestStatus.BadInputError, null);
+                PlayGamesPlatform.Answer(() => Callback(SavedGameRequestStatus.BadInputError, null));
             else
-                Callback(SavedGameRequestStatus.Success, Game.Data);
+                PlayGamesPlatform.Answer(() => Callback(SavedGameRequestStatus.Success, Game.Data));
         }
 
         public void Delete(ISavedGameMetadata Metadata)
         {
             Games.Remove(Metadata.Filename);
+            PlayGamesPlatform.Save();
         }
     }
 }

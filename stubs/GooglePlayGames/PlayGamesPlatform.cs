@@ -1,7 +1,9 @@
-// Stand-in for Google Play Games services (sign-in, leaderboards, achievements, saved games), in memory.
+// Stand-in for Google Play Games services (sign-in, leaderboards, achievements, saved games), kept in a file of its own; answers come on a later frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames.BasicApi;
@@ -9,19 +11,58 @@ using GooglePlayGames.BasicApi.SavedGame;
 
 namespace GooglePlayGames
 {
-    /// One app session's view of the service. The service's memory (accounts, scores,
-    /// achievements, saved games) is static: it outlives sessions until Reset.
+    /// What the device and the service keep (accounts, scores, achievements, saved games).
+    class ServiceState
+    {
+        public string RememberedUser { get; set; }
+        public int Sessions { get; set; }
+        public Dictionary<string, string> UserNames { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, List<PlayGamesScore>> Reports { get; set; } = new Dictionary<string, List<PlayGamesScore>>();
+        public Dictionary<string, Achievement> Achievements { get; set; } = new Dictionary<string, Achievement>();
+        public Dictionary<string, SavedGameMetadata> Games { get; set; } = new Dictionary<string, SavedGameMetadata>();
+    }
+
+    /// One app session's view of the service. The service's memory outlives sessions and runs: it
+    /// is read from its file when first needed and written on each change, until Reset.
     public class PlayGamesPlatform
     {
         public static PlayGamesPlatform Instance;
         public static bool DebugLogEnabled;
 
+        static readonly JsonSerializerOptions Format = new JsonSerializerOptions { IncludeFields = true };
+        static string StoreFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local/share/google-play-games/service.json");
+        static ServiceState Stored;
+
+        /// The service's file, under the home folder; tests point it into their own folder.
+        public static string StorePath
+        {
+            get { return StoreFile; }
+            set { StoreFile = value; Stored = null; }
+        }
+
+        internal static ServiceState Service
+        {
+            get { return Stored ?? (Stored = File.Exists(StoreFile) ? JsonSerializer.Deserialize<ServiceState>(File.ReadAllText(StoreFile), Format) : new ServiceState()); }
+        }
+
+        internal static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(StoreFile));
+            File.WriteAllText(StoreFile, JsonSerializer.Serialize(Service, Format));
+        }
+
+        /// The service answers over the network: on a later frame of the player loop.
+        internal static void Answer(Action Callback)
+        {
+            UnityPlayer.Later(Callback);
+        }
+
         /// The account this device stays signed in with (null until an interactive sign-in).
-        static string RememberedUser;
-        static int Sessions;
-        internal static readonly Dictionary<string, string> UserNames = new Dictionary<string, string>();
-        static readonly Dictionary<string, List<PlayGamesScore>> Reports = new Dictionary<string, List<PlayGamesScore>>();
-        static readonly Dictionary<string, Achievement> Achievements = new Dictionary<string, Achievement>();
+        static string RememberedUser { get { return Service.RememberedUser; } set { Service.RememberedUser = value; } }
+        static int Sessions { get { return Service.Sessions; } set { Service.Sessions = value; } }
+        internal static Dictionary<string, string> UserNames { get { return Service.UserNames; } }
+        static Dictionary<string, List<PlayGamesScore>> Reports { get { return Service.Reports; } }
+        static Dictionary<string, Achievement> Achievements { get { return Service.Achievements; } }
 
         readonly PlayGamesLocalUser LocalUser = new PlayGamesLocalUser();
         public ILocalUser localUser { get { return LocalUser; } }
@@ -30,12 +71,8 @@ namespace GooglePlayGames
         /// Test entry: forgets every account, score, achievement and saved game.
         public static void Reset()
         {
-            RememberedUser = null;
-            Sessions = 0;
-            UserNames.Clear();
-            Reports.Clear();
-            Achievements.Clear();
-            PlayGamesSavedGameClient.Games.Clear();
+            Stored = new ServiceState();
+            Save();
         }
 
         /// Test entry: another player's score on a board (kept as ReportScore keeps them).
@@ -66,16 +103,18 @@ namespace GooglePlayGames
                 UserNames[RememberedUser] = RememberedUser;
                 Sessions++;
                 LocalUser.SignIn(RememberedUser, RememberedUser);
+                Save();
             }
             if(DebugLogEnabled)
                 Debug.Log("[Google Play] sign-in " + (IsSilent ? "(silent) " : string.Empty) + (IsSuccess ? "succeeded as " + RememberedUser : "failed: not signed in before"));
-            Callback(IsSuccess);
+            Answer(() => Callback(IsSuccess));
         }
 
         public void SignOut()
         {
             RememberedUser = null;
             LocalUser.SignIn(null, null);
+            Save();
         }
 
         public string GetUserDisplayName() { return LocalUser.userName ?? string.Empty; }
@@ -107,14 +146,18 @@ namespace GooglePlayGames
                 TouchAchievement(AchievementID).IsUnlocked = true;
             else if(LocalUser.authenticated)
                 TouchAchievement(AchievementID);
-            Callback(LocalUser.authenticated);
+            Save();
+            bool IsSuccess = LocalUser.authenticated;
+            Answer(() => Callback(IsSuccess));
         }
 
         public void IncrementAchievement(string AchievementID, int Steps, Action<bool> Callback)
         {
             if(LocalUser.authenticated)
                 TouchAchievement(AchievementID).CurrentSteps += Steps;
-            Callback(LocalUser.authenticated);
+            Save();
+            bool IsSuccess = LocalUser.authenticated;
+            Answer(() => Callback(IsSuccess));
         }
 
         /// Keeps the signed-in player's score; a board ranks each player's lowest (the boards hold times).
@@ -122,7 +165,8 @@ namespace GooglePlayGames
         {
             if(LocalUser.authenticated)
                 AddReport(new PlayGamesScore(LeaderboardID, LocalUser.id, Score, DateTime.Now, 0));
-            Callback(LocalUser.authenticated);
+            bool IsSuccess = LocalUser.authenticated;
+            Answer(() => Callback(IsSuccess));
         }
 
         static void AddReport(PlayGamesScore Score)
@@ -130,6 +174,7 @@ namespace GooglePlayGames
             if(!Reports.ContainsKey(Score.leaderboardID))
                 Reports[Score.leaderboardID] = new List<PlayGamesScore>();
             Reports[Score.leaderboardID].Add(Score);
+            Save();
         }
 
         /// Each player's lowest score in the time span, ranked from 1 (ties: the earlier first).
@@ -162,7 +207,7 @@ namespace GooglePlayGames
             Data.Scores = All.Skip(Token.First).Take(Rows).ToArray();
             if(Token.First + Rows < All.Count)
                 Data.NextPageToken = new ScorePageToken(Token.LeaderboardID, Token.Collection, Token.Span, Token.First + Rows);
-            Callback(Data);
+            Answer(() => Callback(Data));
         }
 
         public ILeaderboard CreateLeaderboard()
@@ -173,7 +218,8 @@ namespace GooglePlayGames
         /// Profiles in the order asked; null for an id the service does not know.
         public void LoadUsers(string[] UserIDs, Action<IUserProfile[]> Callback)
         {
-            Callback(UserIDs.Select(Id => UserNames.ContainsKey(Id) ? new PlayGamesUserProfile(Id, UserNames[Id]) : null).ToArray());
+            IUserProfile[] Users = UserIDs.Select(Id => UserNames.ContainsKey(Id) ? new PlayGamesUserProfile(Id, UserNames[Id]) : null).ToArray();
+            Answer(() => Callback(Users));
         }
 
         public void ShowLeaderboardUI()
@@ -214,10 +260,11 @@ namespace GooglePlayGames
         {
             if(!authenticated)
             {
-                Callback(CommonStatusCodes.SignInRequired, new PlayerStats());
+                PlayGamesPlatform.Answer(() => Callback(CommonStatusCodes.SignInRequired, new PlayerStats()));
                 return;
             }
-            Callback(CommonStatusCodes.Success, new PlayerStats { Valid = true, NumberOfSessions = PlayGamesPlatform.SessionCount });
+            PlayerStats Stats = new PlayerStats { Valid = true, NumberOfSessions = PlayGamesPlatform.SessionCount };
+            PlayGamesPlatform.Answer(() => Callback(CommonStatusCodes.Success, Stats));
         }
     }
 
@@ -256,7 +303,8 @@ namespace GooglePlayGames
         {
             List<PlayGamesScore> All = Platform.Ranked(id, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime);
             localUserScore = All.Find(S => S.userID == Platform.GetUserId()) ?? new PlayGamesScore(id, Platform.GetUserId(), 0, DateTime.Now, 0);
-            Callback(Platform.localUser.authenticated);
+            bool IsSuccess = Platform.localUser.authenticated;
+            PlayGamesPlatform.Answer(() => Callback(IsSuccess));
         }
     }
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Routines = new List<Coroutine>();
         internal static readonly List<Object> PendingDestroy = new List<Object>();
+        static readonly List<Action> NextFrame = new List<Action>();
         internal static bool Loaded;
         internal static int Cloning;
         /// Unscaled length of one Frame(), in seconds.
@@ -32,6 +33,7 @@ namespace UnityEngine
             Behaviours.Clear();
             Routines.Clear();
             PendingDestroy.Clear();
+            NextFrame.Clear();
             Exceptions.Clear();
             Loaded = false;
             Cloning = 0;
@@ -63,9 +65,28 @@ namespace UnityEngine
                 B.Refresh();
         }
 
-        /// Runs one frame of FrameTime: FixedUpdate steps, Update, coroutines, LateUpdate, end of frame.
+        /// Runs Work at the start of the next frame (as a service's answers reach the main thread).
+        internal static void Later(Action Work)
+        {
+            NextFrame.Add(Work);
+        }
+
+        /// Runs one frame of FrameTime: what was left for it, FixedUpdate steps, Update, coroutines, LateUpdate, end of frame.
         public static void Frame()
         {
+            Action[] Due = NextFrame.ToArray();
+            NextFrame.Clear();
+            foreach(Action Work in Due)
+            {
+                try
+                {
+                    Work();
+                }
+                catch(Exception E)
+                {
+                    Report(E);
+                }
+            }
             RunStarts();
             Time.frameCount++;
             Time.UnscaledDelta = FrameTime;
