@@ -160,8 +160,9 @@ public class SoldierTests : SceneTest
         for(int i = 0; i < 8 && First.IsAlive; i++)
             Do("shoot Soldier(Clone)");
         int Health = Second.RemainingHealth;
-        // The dead one stays in the scene; the wave's second is hit.
-        Do("shoot Soldier(Clone)");
+        // The dead one stays in the scene; the wave's second is hit (once out of its cover).
+        for(int i = 0; i < 4 && Second.RemainingHealth == Health; i++)
+            Do("shoot Soldier(Clone)", "wait 0.5");
         Assert.Equal(Health - 1, Second.RemainingHealth);
     }
 }
