@@ -18,11 +18,9 @@ public class JobTests : SceneTest
         Start();
     }
 
-    /// Starts the game (again) on this test's save folder; the Google Play stand-in reads its file
-    /// again, as a new run does.
+    /// Starts the game (again) on this test's save folder.
     void Start()
     {
-        PlayGamesPlatform.StorePath = PlayGamesPlatform.StorePath;
         Game = Host.Build(DataPath);
     }
 

@@ -30,25 +30,19 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled;
 
         static readonly JsonSerializerOptions Format = new JsonSerializerOptions { IncludeFields = true };
-        static string StoreFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local/share/google-play-games/service.json");
-        static ServiceState Stored;
-
         /// The service's file, under the home folder; tests point it into their own folder.
-        public static string StorePath
-        {
-            get { return StoreFile; }
-            set { StoreFile = value; Stored = null; }
-        }
+        public static string StorePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local/share/google-play-games/service.json");
+        static ServiceState Stored;
 
         internal static ServiceState Service
         {
-            get { return Stored ?? (Stored = File.Exists(StoreFile) ? JsonSerializer.Deserialize<ServiceState>(File.ReadAllText(StoreFile), Format) : new ServiceState()); }
+            get { return Stored ?? (Stored = File.Exists(StorePath) ? JsonSerializer.Deserialize<ServiceState>(File.ReadAllText(StorePath), Format) : new ServiceState()); }
         }
 
         internal static void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(StoreFile));
-            File.WriteAllText(StoreFile, JsonSerializer.Serialize(Service, Format));
+            Directory.CreateDirectory(Path.GetDirectoryName(StorePath));
+            File.WriteAllText(StorePath, JsonSerializer.Serialize(Service, Format));
         }
 
         /// The service answers over the network: on a later frame of the player loop.
@@ -82,9 +76,11 @@ namespace GooglePlayGames
             AddReport(new PlayGamesScore(LeaderboardID, UserID, Score, DateTime.Now, 0));
         }
 
+        /// A new app session: it reads what the service holds afresh.
         public static void InitializeInstance(PlayGamesClientConfiguration Config)
         {
             Instance = new PlayGamesPlatform();
+            Stored = null;
         }
 
         public static PlayGamesPlatform Activate()
