@@ -10,8 +10,8 @@ public class InputManager : MonoBehaviour
 {
     public static InputManager Instance;
 
-    private Dictionary<string, float> Axes = new Dictionary<string, float>();
-    private Dictionary<string, int> AxisFrames = new Dictionary<string, int>();
+    /// Each set axis: its value and the frame it was set in.
+    private Dictionary<string, (float Value, int Frame)> Axes = new Dictionary<string, (float Value, int Frame)>();
 
     void Awake()
     {
@@ -20,13 +20,12 @@ public class InputManager : MonoBehaviour
 
     public void SetAxis(string AxisName, float Value)
     {
-        Axes[AxisName] = Value;
-        AxisFrames[AxisName] = Time.frameCount;
+        Axes[AxisName] = (Value, Time.frameCount);
     }
 
     public float GetAxis(string AxisName)
     {
-        float Value;
-        return Axes.TryGetValue(AxisName, out Value) && Time.frameCount - AxisFrames[AxisName] <= 1 ? Value : Input.GetAxis(AxisName);
+        (float Value, int Frame) Set;
+        return Axes.TryGetValue(AxisName, out Set) && Time.frameCount - Set.Frame <= 1 ? Set.Value : Input.GetAxis(AxisName);
     }
 }
