@@ -35,8 +35,8 @@ public class AccelerometerManager : MonoBehaviour
 	{
 		// Vector3.Lerp clamps t at 1; at 20 speed and 60 fps, each frame moves a third of the way.
 		Vector3 fixed_angle = Vector3.Lerp(RawSmoothedAngle, Input.acceleration, DoInstant ? 1.0f : LerpSpeed * Time.unscaledDeltaTime);
-		// When z is positive, a negative y becomes -1 and a y of 0.2 becomes 1.4.
-		fixed_angle.y = fixed_angle.z > 0.0f ? (fixed_angle.y < 0.0f ? fixed_angle.y - (1.0f + fixed_angle.y) : fixed_angle.y + (1.0f + fixed_angle.y)) : fixed_angle.y;
+		// When z is positive, a negative y becomes -1 and a positive y becomes 1.
+		fixed_angle.y = fixed_angle.z > 0.0f ? (fixed_angle.y < 0.0f ? fixed_angle.y - (1.0f + fixed_angle.y) : fixed_angle.y + (1.0f - fixed_angle.y)) : fixed_angle.y;
 
 		RawSmoothedAngle = fixed_angle;
 		return CalibrationMatrix.MultiplyVector(RawSmoothedAngle);

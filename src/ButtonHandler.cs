@@ -1268,7 +1268,8 @@ public class ButtonHandler : MonoBehaviour
                     // armory.
                     if (SaveDataManager.Instance.GlobalData.WillAskRateAtFinish == true)
                     {
-                        //First ask for a star rating first
+                        //First ask for a star rating first; asked once (DisplayRateStage1 saves the cleared flag)
+                        SaveDataManager.Instance.GlobalData.WillAskRateAtFinish = false;
                         GameManager.Instance.DisplayRateStage1();
                     }
                     else

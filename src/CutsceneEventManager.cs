@@ -525,7 +525,9 @@ public class CutsceneEventManager : MonoBehaviour {
 }
 
 	public void UpdateCutsceneAnimations(int ID) {
-		switch(ID) {
+		// Chooses by scene, as OnCutsceneActionChanged does; each scene's animations are for its first stage.
+		if(ID != 0) return;
+		switch(CameraManager.Instance.CutsceneId) {
 			case 0:
 				switch(ActionInsideCutsceneID) {
 					case 0:

@@ -652,8 +652,8 @@ public class LevelEventManager : MonoBehaviour
                 // Setting progress to 1 marks the walk as finished, in case the wave jump is
                 // refused or delayed.
                 case LevelManager.PointTypes.AutoJumpToNextPath:
-                    AIWaveJump(LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel].PlayerCameraData[CurrentWave].PathJumpValue);
                     PlayerPercentFromDest = 1f;
+                    AIWaveJump(LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel].PlayerCameraData[CurrentWave].PathJumpValue);
                 break;
 
                 case LevelManager.PointTypes.EndPoint:
@@ -798,11 +798,11 @@ public class LevelEventManager : MonoBehaviour
 
         CurrentWave = WaveID;
 
-        // The else-if branch can never run, because any wave 14 or higher is already at least 2.
-        if(CurrentWave >= 2)
-            WarehouseDoor.SetDoorWantedOpen(true);
-        else if(CurrentWave >= 14)
+        // The door is open from wave 2 and closed again from wave 14.
+        if(CurrentWave >= 14)
             WarehouseDoor.SetDoorWantedOpen(false);
+        else if(CurrentWave >= 2)
+            WarehouseDoor.SetDoorWantedOpen(true);
 
         if(CurrentWave >= 8)
             SoundManager.Instance.PlaySound("OutsideAmbience", 1f, 1f);

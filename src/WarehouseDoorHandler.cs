@@ -27,6 +27,7 @@ public class WarehouseDoorHandler : MonoBehaviour
 	{
 		if (!HasInitialPositionSet) return;
 		DoorWantOpen = false;
+		OpenPercent = 0.0f;
 		this.transform.position = InitialPosition;
 	}
 

@@ -271,6 +271,9 @@ public class JobTests : SceneTest
         EnterLevel();
         Assert.Contains("Crosshair [Crosshair]", Do("wait 8", "tilt 0.2 0 -1", "wait 0.5"));
         Assert.True(ControlManager.Instance.CrosshairPos.x > 0f);
+        // Face down past upright, a positive y folds to full tilt up, as a negative one folds to full down.
+        Do("tilt 0 0.1 0.3", "wait 1");
+        Assert.Equal(1f, AccelerometerManager.Instance.RawSmoothedAngle.y);
     }
 
     [Fact]

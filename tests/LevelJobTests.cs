@@ -151,6 +151,7 @@ public class LevelJobTests : SceneTest
     {
         Host Game = Play(2, 50);
         LevelEventManager Events = LevelEventManager.Instance;
+        Assert.True(Events.WarehouseDoor.DoorWantOpen);
         string Screen = Game.Command("wait 2");
         Assert.Contains("PathTitle: Which direction?", Screen);
         Assert.DoesNotContain("SelectPathC", Screen);
@@ -162,6 +163,7 @@ public class LevelJobTests : SceneTest
         Game.Command("tap MessagePopupYesButton");
         Game.Command("wait 2.5");
         Assert.Equal(16, Events.CurrentWave);
+        Assert.True(Events.IsPlayerMoving);
         ClearWave(Game);
         // The checkpoint at 17: the stats, then the rating prompt once, then the next section.
         Game.Command("wait 5");
@@ -178,6 +180,7 @@ public class LevelJobTests : SceneTest
         Game.Command("tap CheckpointContinue");
         Assert.Equal(1, LevelManager.Instance.ActiveCheckpointSection);
         Assert.Equal(18, Events.CurrentWave);
+        Assert.False(Events.WarehouseDoor.DoorWantOpen);
         Assert.Contains("Climb ladder?", Game.Command("wait 2.5"));
         // Leaving the level closes the prompt and its pause.
         Game.Command("back");
@@ -241,6 +244,7 @@ public class LevelJobTests : SceneTest
         Vector3 Jeep = At("Jeep");
         Assert.Contains("Screens: Cutscene", Game.Command("wait 6"));
         Assert.NotEqual(Jeep, At("Jeep"));
+        Assert.Equal("Run_Impulse", CutsceneEventManager.Instance.ActiveWifeAnimationName);
         Game.Command("tap CutsceneSkip");
         Assert.Contains("Mission complete!", Game.Command("tap MessagePopupYesButton") + Game.Command("wait 1"));
         Assert.Equal(1, SaveDataManager.Instance.SlotData[0].TotalCompletions);

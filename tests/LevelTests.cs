@@ -61,8 +61,14 @@ public class LevelTests : SceneTest
         Slot.RemainingCredits = 2;
         LevelManager.Instance.OnSlotSelected(false);
         LevelEventManager.Instance.CurrentWave = 3;
+        WarehouseDoorHandler Door = LevelEventManager.Instance.WarehouseDoor;
+        Vector3 Shut = Door.transform.position;
+        Door.OpenPercent = 0.5f;
 
         LevelManager.Instance.LevelRespawn(true, false, false);
+        // The door starts from shut again (wave 2 opens it anew).
+        UnityPlayer.Frame();
+        Assert.InRange(Door.transform.position.y, Shut.y, Shut.y + 0.5f);
 
         Assert.Equal(1, Slot.RemainingCredits);
         Assert.Equal(2, LevelEventManager.Instance.CurrentWave);

@@ -131,16 +131,19 @@ public class ScreenTests : SceneTest
         Assert.Equal("Leave a review?", Popup.TitleLabel.text);
         Tap(Button.MessagePopupNoButton);
         Assert.False(Popup.Container.activeSelf);
-        Assert.True(SaveDataManager.Instance.GlobalData.WillAskRateAtFinish);
 
+        // After a finish, View Weapons asks once, then opens the armory.
+        Tap(Button.GameCompleteViewWeapons);
+        Assert.Equal("Hold on!", Popup.TitleLabel.text);
         // A one-button message with no callback: No is hidden, Yes only closes the box.
-        GameManager.Instance.DisplayRateStage1();
         Tap(Button.MessagePopupNoButton);
         Assert.Equal("Aww ;_;", Popup.TitleLabel.text);
         Assert.Equal("Close", Popup.YesLabel.text);
         Assert.False(Popup.NoButton.activeSelf);
         Tap(Button.MessagePopupYesButton);
         Assert.False(Popup.Container.activeSelf);
+        Tap(Button.GameCompleteViewWeapons);
+        Assert.Equal("Menu Armory", Shown());
     }
 
     [Fact]
