@@ -142,9 +142,7 @@ public static class LevelBuilder
         string[] Kinds = { "Weapon", "Ammo", "Body", "Hand", "Head", "Pants", "Shoes" };
         for(int k = 0; k < Kinds.Length; k++)
         {
-            // Ammo, hands and shoes: one part in every tier (SoldierManager reads them from tier 1).
-            bool Shared = k == 1 || k == 3 || k == 6;
-            for(int t = 0; t < (Shared ? 1 : 3); t++)
+            for(int t = 0; t < 3; t++)
             {
                 GameObject Part = Make(Kinds[k] + (t + 1), V(0f, k == 4 ? 1.8f : 0.8f, 0f), Soldier.transform);
                 Part.AddComponent<MeshRenderer>();
@@ -154,9 +152,7 @@ public static class LevelBuilder
                     Part.tag = "Soldier";
                 }
                 ((IList)typeof(SoldierHandlerParts).GetField(Kinds[k]).GetValue(Handler.Parts)).Add(Part);
-                SoldierPart Choice = new SoldierPart { Part = Part, Mats = Mats };
-                for(int Tier = Shared ? 0 : t; Tier < (Shared ? 3 : t + 1); Tier++)
-                    ((IList)typeof(SoldierParts).GetField(Kinds[k]).GetValue(Soldiers.PartList.Tier[Tier])).Add(Choice);
+                ((IList)typeof(SoldierParts).GetField(Kinds[k]).GetValue(Soldiers.PartList.Tier[t])).Add(new SoldierPart { Part = Part, Mats = Mats });
             }
         }
 

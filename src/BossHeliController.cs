@@ -189,6 +189,7 @@ public class BossHeliController : MonoBehaviour
             GunnerWindowOpenPercent -= Time.deltaTime;
             ShouldUpdateGunner = true;
         }
+        GunnerWindowOpenPercent = Mathf.Clamp01(GunnerWindowOpenPercent);
         if (ShouldUpdatePilot)
         {
             // The angle is only rewritten while the window is moving. The fixed X angle is set
@@ -292,8 +293,8 @@ public class BossHeliController : MonoBehaviour
                 SelfRigidbody.velocity = Vector3.Lerp(SelfRigidbody.velocity, Vector3.up * (MinHeight - this.transform.position.y), Time.deltaTime);
         }
         Pivot.position = this.transform.position;
-        // Pivot copies the position and only the y component of the rotation.
-        Pivot.rotation = new Quaternion(0f, this.transform.rotation.y, 0f, Pivot.rotation.w);
+        // Pivot copies the position and only the yaw of the rotation.
+        Pivot.rotation = Quaternion.Euler(0f, this.transform.eulerAngles.y, 0f);
         LastPosition = this.transform.position;
     }
 
@@ -412,7 +413,7 @@ public class BossHeliController : MonoBehaviour
 
                 // FireBullet and FireRocket apply their own cooldowns, so this can be called every
                 // frame.
-                if (XAngleDifference < 10f && YAngleDifference < 10f)
+                if (Mathf.Abs(XAngleDifference) < 10f && Mathf.Abs(YAngleDifference) < 10f)
                 {
                     FireBullet();
                     // Random.Range with ints excludes the upper bound, so this is a 1 in 250

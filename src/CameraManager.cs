@@ -344,9 +344,8 @@ public class CameraManager : MonoBehaviour
                         SetMainTargetPosition(CutsceneBeziers[CutsceneId].Bezier[CutsceneStage].GetPoint(CutsceneTimer % 1, CurrentPointPair, false));
                         SetMainTargetRotation(Quaternion.LookRotation(CutsceneBeziers[CutsceneId].LookTowards[CutsceneStage].position - MainCamera.transform.position));
 
-                        // This compares Count with the stage using >=, so Count equal to
-                        // CutsceneStage still indexes CameraSpeed[CutsceneStage].
-                        if (CutsceneBeziers[CutsceneId].CameraSpeed.Count >= CutsceneStage)
+                        // A stage past the end of the speed list runs at speed 1.
+                        if (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage)
                         {
                             CutsceneTimer += Time.deltaTime * CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage];
                         }
@@ -364,7 +363,7 @@ public class CameraManager : MonoBehaviour
                     SetMainTargetPosition(Vector3.Lerp(MainCamera.transform.position, LevelEventManager.Instance.DummyHelicopter.transform.position + (Vector3.up * 10f) + (Vector3.right * 10f) + (Vector3.back * 20f), CutsceneTimer));
                     SetMainTargetRotation(Quaternion.LookRotation(CutsceneBeziers[CutsceneId].LookTowards[CutsceneStage].position - MainCamera.transform.position));
 
-                    if (CutsceneBeziers[CutsceneId].CameraSpeed.Count >= CutsceneStage)
+                    if (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage)
                     {
                         CutsceneTimer += Time.deltaTime * CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage];
                     }
@@ -380,7 +379,7 @@ public class CameraManager : MonoBehaviour
 
                 // The fade-out starts early by the fade duration scaled to timer units; with 3
                 // segments, speed 2 and a 0.5s fade, it starts at timer 2.0.
-                if(!PendingStageChange && CutsceneTimer >= TotalPointPairs - (CutsceneFade.duration * CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage]))
+                if(!PendingStageChange && CutsceneTimer >= TotalPointPairs - (CutsceneFade.duration * (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage ? CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage] : 1f)))
                 {
                     OnExitCutsceneStage();
                 }

@@ -153,6 +153,7 @@ public class ControlManager : MonoBehaviour
         CrosshairPos = Vector2.zero;
         Crosshair.alpha = 1f;
         CrosshairScale = 1f;
+        Crosshair.cachedTransform.localScale = Vector3.one;
         CrosshairTime = 0f;
     }
 
@@ -324,8 +325,10 @@ public class ControlManager : MonoBehaviour
 
         if(DistToClosestSoldier <= 50f)
         {
-            // The crosshair moves 5 times deltaTime of the gap towards the target each frame. This
-            // offset is in screen pixels but is added to NGUI coordinates.
+            // The crosshair moves 5 times deltaTime of the gap towards the target each frame; the
+            // gap in screen pixels is scaled to NGUI units first.
+            ScreenPosToTarget.x *= GameManager.Instance.NGUIScreenSizeFactor().x;
+            ScreenPosToTarget.y *= GameManager.Instance.NGUIScreenSizeFactor().y;
             CrosshairPos += (ScreenPosToTarget * (Time.deltaTime * 5f));
         }
     }

@@ -45,6 +45,8 @@ public class CutsceneEventManager : MonoBehaviour {
 		CutsceneTime = 0f;
 
 		IsThugAnimating = false;
+		IsPlayingCrossfade = false;
+		ActiveWifeAnimation = 0;
 		Talkbox.text = string.Empty;
 		HasPlayedScream = false;
 		

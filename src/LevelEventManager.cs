@@ -98,7 +98,10 @@ public class LevelEventManager : MonoBehaviour
                 StoredRigidbodyRotations.Add(SceneRigidbodies[i].transform.rotation);
             }
             else
+            {
                 Debug.LogWarning("Defined rigidbody was missing! Make sure to update the LevelEventManager list of SceneRigidbodies after making scene changes regarding rigidbodies!");
+                SceneRigidbodies.RemoveAt(i--);
+            }
         }
     }
 
@@ -172,13 +175,16 @@ public class LevelEventManager : MonoBehaviour
 
             Transform WantedTransform = LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel].PlayerCameraData[CurrentWave].OutCover;
 
-            CameraManager.Instance.SetMainTargetPosition(
-                WantedTransform.position + Vector3.down * 2f - (WantedTransform.forward * 3f)
-            );
+            if(WantedTransform != null)
+            {
+                CameraManager.Instance.SetMainTargetPosition(
+                    WantedTransform.position + Vector3.down * 2f - (WantedTransform.forward * 3f)
+                );
 
-            CameraManager.Instance.SetMainTargetRotation(
-                WantedTransform.rotation * Quaternion.Euler(new Vector3(-70f, 0f, 0f))
-            );
+                CameraManager.Instance.SetMainTargetRotation(
+                    WantedTransform.rotation * Quaternion.Euler(new Vector3(-70f, 0f, 0f))
+                );
+            }
 
             // The "death" label starts at 5 seconds. The level is left at 8 seconds; the else-if
             // lets that happen only on a later frame than the one that starts the label.
@@ -751,12 +757,13 @@ public class LevelEventManager : MonoBehaviour
         if(ControlManager.Instance != null)
             ControlManager.Instance.ResetCrosshair();
 
-        // The index matches the stored transforms only if Awake found no missing entries. A null
-        // entry there is skipped, so the stored lists end up shorter.
+        // Awake drops missing entries, so the index matches the stored transforms. A shot body
+        // is put to sleep again where it started.
         for(int i = 0; i < SceneRigidbodies.Count; i++)
         {
             SceneRigidbodies[i].transform.position = StoredRigidbodyPositions[i];
             SceneRigidbodies[i].transform.rotation = StoredRigidbodyRotations[i];
+            SceneRigidbodies[i].Sleep();
 
             switch(SceneRigidbodies[i].gameObject.tag)
             {
@@ -968,12 +975,12 @@ public class LevelEventManager : MonoBehaviour
 
                 bool IsShotgun = WeaponManager.Instance.GetWeaponIsShotgun(WeaponManager.Instance.GetCurrentEquippedWeapon());
 
-                // A shotgun fires 8 rays. The spread is added to the same ray each time, so later
-                // pellets drift further off the aim line.
+                // A shotgun fires 8 rays, each spread off the aim line.
+                Vector3 AimDirection = BulletRay.direction;
                 for(int i = 0; i < (IsShotgun ? 8 : 1); i++)
                 {
                     if(IsShotgun)
-                        BulletRay.direction = BulletRay.direction + (UnityEngine.Random.insideUnitSphere * 0.05f);
+                        BulletRay.direction = AimDirection + (UnityEngine.Random.insideUnitSphere * 0.05f);
 
                     RaycastHit BulletRaycast;
                     if(Physics.Raycast(BulletRay, out BulletRaycast, 1000f, -1))

@@ -76,9 +76,7 @@ public class SoldierManager : MonoBehaviour {
 			AmmoObj					= Data.Ammo[AmmoId].Part;
 
 			if( AmmoObj != null ) {
-				// Ammo material is always picked from the first ammo entry of tier 0, whatever
-				// tier was requested.
-				AmmoMat				= PartList.Tier[0].Ammo[0].Mats[UnityEngine.Random.Range( 0, PartList.Tier[0].Ammo[0].Mats.Count )];
+				AmmoMat				= Data.Ammo[AmmoId].Mats[UnityEngine.Random.Range( 0, Data.Ammo[AmmoId].Mats.Count )];
 			}
 		}
 
@@ -110,19 +108,16 @@ public class SoldierManager : MonoBehaviour {
 
 		GameObject	HandObj			= null;
 		Material	HandMat			= null;
-		// The index comes from the requested tier's Hand count but the part is read from tier 0,
-		// so tier 0 needs at least as many hands.
-		if( PartList.Tier[0].Hand.Count > 0 ) {
-			HandObj					= PartList.Tier[0].Hand[HandId].Part;
+		if( Data.Hand.Count > 0 ) {
+			HandObj					= Data.Hand[HandId].Part;
 		}
 
 		int		ShoesId				= UnityEngine.Random.Range( 0, Data.Shoes.Count );
 
 		GameObject	ShoesObj		= null;
 		Material	ShoesMat		= null;
-		// Same as hands: index from this tier's Shoes count, part from tier 0's list.
-		if( PartList.Tier[0].Shoes.Count > 0 ) {
-			ShoesObj				= PartList.Tier[0].Shoes[ShoesId].Part;
+		if( Data.Shoes.Count > 0 ) {
+			ShoesObj				= Data.Shoes[ShoesId].Part;
 		}
 
 		// The head uses its own seed, so heads can vary while the rest of the gear stays fixed by

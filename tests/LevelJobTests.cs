@@ -214,7 +214,8 @@ public class LevelJobTests : SceneTest
         Assert.Contains("Health: 3", Game.Command("tap ContinueCheckpoint"));
         Assert.Equal(2, SaveDataManager.Instance.SlotData[0].RemainingCredits);
         Assert.True(LevelManager.Instance.IsInLevel);
-        // A second death, then the story restarts from the intro.
+        // A second death, on a wave with no out-of-cover view, then the story restarts from the intro.
+        LevelManager.Instance.LevelData[0].PlayerCameraData[1].OutCover = null;
         Die();
         Game.Command("wait 10");
         Game.Command("tap RestartLevel");
@@ -235,6 +236,8 @@ public class LevelJobTests : SceneTest
         Assert.NotEqual(Van, At("Van"));
         Assert.True(UnityPlayer.FindAny("Thug").activeSelf);
         Assert.Contains("10:43PM", Game.Command("wait 10"));
+        // The last stage has no speed of its own: it runs at speed 1.
+        CameraManager.Instance.CutsceneBeziers[0].CameraSpeed.RemoveAt(2);
         Assert.Contains("Screens: Ingame", Game.Command("wait 30"));
         Assert.Equal(0, SaveDataManager.Instance.SlotData[0].LastCutscene);
 
@@ -267,6 +270,13 @@ public class LevelJobTests : SceneTest
         for(int i = 0; i < 100 && !Gun.isPlaying; i++)
             Game.Command("wait 0.2");
         Assert.True(Gun.isPlaying && Boss.HelicopterSound.isPlaying);
+        // Turned so the player lies well to its left, it holds fire; its pivot turns with it.
+        Vector3 Look = Quaternion.LookRotation(CameraManager.Instance.MainCamera.transform.position - Boss.transform.position).eulerAngles;
+        Boss.transform.rotation = Quaternion.Euler(Look.x, Look.y + 90f, 0f);
+        Gun.Stop();
+        Game.Command("wait 0.1");
+        Assert.False(Gun.isPlaying);
+        Assert.InRange(Boss.Pivot.eulerAngles.y - Boss.transform.eulerAngles.y, -1f, 1f);
         // Hit down to low health, then to death: the reward, the crash and the wreck.
         Boss.RemainingHealth = 26;
         int Money = SaveDataManager.Instance.GlobalData.TotalMoney;

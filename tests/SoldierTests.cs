@@ -30,6 +30,8 @@ public class SoldierTests : SceneTest
         LevelEventManager Events = LevelEventManager.Instance;
         SoldierHandler Soldier = NewSoldier(3, 2);
         GameObject Head = Soldier.Parts.Head.Find(Part => Part.activeSelf);
+        // It wears its own tier's gear.
+        Assert.Equal("Hand2 Shoes2", Soldier.Parts.Hand.Find(Part => Part.activeSelf).name + " " + Soldier.Parts.Shoes.Find(Part => Part.activeSelf).name);
         int Money = GameManager.Instance.GetRemainingMoney();
 
         Soldier.HitSolider(1, Soldier.gameObject);
