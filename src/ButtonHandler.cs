@@ -210,10 +210,10 @@ public class ButtonHandler : MonoBehaviour
 
     void OnPress(bool IsDown)
     {
-        // Recorded on both press and release, but the action is scheduled only on the down edge.
+        // Recorded on both press and release; OnPress acts on the down edge, OnRelease on the up edge.
         IsPressDown = IsDown;
-        if (ButtonEventType == EventType.OnPress &&
-            IsDown)
+        if ((ButtonEventType == EventType.OnPress && IsDown) ||
+            (ButtonEventType == EventType.OnRelease && !IsDown))
         {
             ScheduleEventCall();
         }
@@ -387,8 +387,9 @@ public class ButtonHandler : MonoBehaviour
                     string body = string.Empty;
 
                     // Each part is escaped on its own so spaces or symbols in the product name
-                    // cannot break the mailto query. The body is left empty.
-                    Application.OpenURL("mailto:" + WWW.EscapeURL(recipient) + "?subject=" + WWW.EscapeURL(subject) + "&body=" + WWW.EscapeURL(body));
+                    // cannot break the mailto query; a space goes as %20, since mail links read no
+                    // plus as a space. The body is left empty.
+                    Application.OpenURL("mailto:" + WWW.EscapeURL(recipient) + "?subject=" + WWW.EscapeURL(subject).Replace("+", "%20") + "&body=" + WWW.EscapeURL(body));
                     break;
                 }
 

@@ -17,7 +17,7 @@ public class DebugToggleTodoList : MonoBehaviour
                 "- AI firing, movement, covering\n" +
                 "- Menus, levels, saving\n" +
                 "- Hit feedback, bullet particles, bullet holes, sounds, tracers\n" +
-                "- Fix AI hitboxes" +
+                "- Fix AI hitboxes\n" +
                 "- Add bosses with more than 1 hp\n" +
                 "- Boss AI, health bar system etc\n" +
                 "- Improve player movement (change speeds, add view bobbing, sounds)\n\n" +

@@ -14,6 +14,11 @@ public class DeveloperCreditsHandler : MonoBehaviour
     {
         // Check link portion that is clicked
         string LastClickedURL = SelfLabel.GetUrlAtPosition(UICamera.lastWorldPosition);
+        // A tap on plain text, off every link, asks nothing.
+        if (string.IsNullOrEmpty(LastClickedURL))
+        {
+            return;
+        }
         // The URL is stored before the popup so OpenLastCreditsURL can read it when Continue is
         // chosen.
         GameManager.Instance.LastClickedCreditsURL = LastClickedURL;

@@ -71,9 +71,13 @@ public class GPGS_Manager : MonoBehaviour
     public event Action<ILeaderboard> OnLeaderboardInfoDataReady = delegate (ILeaderboard Data)
     {
         if (Instance.DebugMode) { Debug.Log("Leaderboard info ready!"); }
-        // Stores the local user's rank from the last leaderboard load. It runs even when that load
-        // failed, because GetLeaderboardInfoData forwards the board without checking the result.
-        CheckpointScreenManager.Instance.LastLeaderboardPos = Data.localUserScore.rank;
+        // Stores the local user's rank from the last leaderboard load. GetLeaderboardInfoData
+        // forwards the board even when that load failed; a failed load, or a board without the
+        // user's score, has no localUserScore and stores nothing.
+        if (Data.localUserScore != null)
+        {
+            CheckpointScreenManager.Instance.LastLeaderboardPos = Data.localUserScore.rank;
+        }
     };
     public event Action<SelectUIStatus, ISavedGameMetadata> OnSavedGameSelected = delegate (SelectUIStatus Status, ISavedGameMetadata Game)
     {
@@ -239,9 +243,8 @@ public class GPGS_Manager : MonoBehaviour
         }
 
         PlayGamesPlatform.Instance.SignOut();
-        // This only sets the flag. OnAuthenticationStateChanged is not called, so connect buttons
-        // stay dimmed until the next login event.
         IsAuthenticated = false;
+        OnAuthenticationStateChanged();
     }
 
     /// <summary>

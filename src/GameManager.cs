@@ -267,6 +267,7 @@ public class GameManager : MonoBehaviour
 
         // Create the png data for the screenshot and save it
         SaveDataManager.Instance.SlotThumbnailData[SlotId].SaveFileScreenshot = NewThumbnail.EncodeToPNG();
+        Destroy(NewThumbnail);
         // SlotId is used directly as an index, so it must be a valid index into SlotThumbnailData.
         SaveDataManager.Instance.SlotThumbnailData[SlotId].IsPendingSave = true;
     }
@@ -320,9 +321,9 @@ public class GameManager : MonoBehaviour
 
             if (NewCredits > 0)
             {
-                // The timestamp resets to now, not to now minus the leftover time, so any partial
-                // cycle is lost.
-                SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp = NowTimestamp;
+                // The timestamp moves back by the leftover part of a cycle, so it counts toward the
+                // next credit.
+                SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp = NowTimestamp - TotalRemainingSeconds % SecondsPerCreditReward;
                 Instance.AddCredits(NewCredits, Index);
             }
         }
@@ -791,9 +792,8 @@ public class GameManager : MonoBehaviour
         }
 
         Time.timeScale = TotalPauseStack >= 1 ? 0.0f : 1.0f;
-        // While paused, music is muted. When resumed, it goes to full volume or silent based on
-        // SoundMusicEnabled, not the saved volume slider.
-        SoundManager.Instance.SetMusicVolume(TotalPauseStack >= 1 ? 0.0f : SaveDataManager.Instance.SettingsData.SoundMusicEnabled ? 1.0f : 0.0f);
+        // While paused, music is muted. When resumed, it goes back to the saved music volume.
+        SoundManager.Instance.SetMusicVolume(TotalPauseStack >= 1 ? 0.0f : SaveDataManager.Instance.SettingsData.SoundMusicVolume);
     }
 
     public int GetRemainingCredits(int SlotID, bool GetTimedCredits = true)

@@ -12,6 +12,7 @@ public class SavedSlotHandler : MonoBehaviour
     public UISprite Background;
     public UILabel FileName;
     public UILabel DifficultyBonus;
+    private Texture2D Screenshot;
 
     void OnEnable()
     {
@@ -66,8 +67,9 @@ public class SavedSlotHandler : MonoBehaviour
             else
             {
                 // LoadImage resizes the texture to the decoded image, so the 0x0 start size is
-                // replaced.
-                Texture2D Screenshot = new Texture2D(0,0);
+                // replaced. The screenshot shown before is freed first.
+                Destroy(Screenshot);
+                Screenshot = new Texture2D(0,0);
                 Screenshot.LoadImage(ThumbnailStore.SaveFileScreenshot);
                 Thumbnail.mainTexture = Screenshot;
                 Thumbnail.color = Color.white;

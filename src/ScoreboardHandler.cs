@@ -227,9 +227,9 @@ public class ScoreboardHandler : MonoBehaviour
 				Top6UserIDList.Add(Top6LeaderboardData.Scores[i].userID);
 
 				int LongScoreFormat = 0;
-				// The score text must parse as an int before it is formatted as a time; anything
-				// else shows the placeholder.
-				if (int.TryParse(Top6LeaderboardData.Scores[i].formattedValue, out LongScoreFormat))
+				// The raw score must fit an int before it is formatted as a time; anything else
+				// shows the placeholder.
+				if (int.TryParse(Top6LeaderboardData.Scores[i].value.ToString(), out LongScoreFormat))
 				{
 					Top6Times[i].text = LevelUIManager.Instance.TimeToFormattedOutput(LongScoreFormat, ":");
 				}
@@ -278,7 +278,7 @@ public class ScoreboardHandler : MonoBehaviour
 				PlayerStandingsRanks[i].text = "#" + PlayerStandingsData.Scores[i].rank;
 
 				int LongScoreFormat = 0;
-				if (int.TryParse(PlayerStandingsData.Scores[i].formattedValue, out LongScoreFormat))
+				if (int.TryParse(PlayerStandingsData.Scores[i].value.ToString(), out LongScoreFormat))
 				{
 					PlayerStandingsTimes[i].text = LevelUIManager.Instance.TimeToFormattedOutput(LongScoreFormat, ":");
 				}

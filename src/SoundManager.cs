@@ -149,7 +149,7 @@ public class SoundManager : MonoBehaviour {
 			SoundData	= OneShotSoundList[SoundIds[0]];
 			if( SoundData != null ) {
 				if( SoundData.Source != null ) {
-					SoundData.Source.Play();
+					SoundData.Source.UnPause();
 				}
 				SoundData.IsPlaying	= true;
 				SoundData.IsPaused	= false;
@@ -299,8 +299,8 @@ public class SoundManager : MonoBehaviour {
 
 		for( int i = 0; i < OneShotSoundList.Count; i++ ) {
 			// A null Parent matches only one-shots with no parent, so parented ones are never
-			// found by the parentless overloads.
-			if( OneShotSoundList[i].Obj.transform.parent != Parent ) {
+			// found by the parentless overloads. A clone destroyed with its parent is skipped.
+			if( OneShotSoundList[i].Obj == null || OneShotSoundList[i].Obj.transform.parent != Parent ) {
 				continue;
 			}
 

@@ -16,7 +16,7 @@ public class TextboxInputHandler : MonoBehaviour
 	void Update()
 	{
 		// Keyboard stays null until the first click, so this guards every earlier frame.
-		if (Keyboard != null && Keyboard.active && Keyboard.done)
+		if (Keyboard != null && Keyboard.done)
 		{
 			// The label changes only after the user confirms, never while typing.
 			TextboxLabel.text = Keyboard.text;

@@ -30,6 +30,10 @@ public class UIBulletHoleManager : MonoBehaviour {
 		UICamera.onClick	+= onClick;
 	}
 
+	void OnDestroy() {
+		UICamera.onClick	-= onClick;
+	}
+
 	public void onClick( GameObject ObjHit ) {
 		// Only in menus: not in a level and the camera in default mode.
 		if( LevelManager.Instance.IsInLevel == true || CameraManager.Instance.CurrentCameraMode != CameraManager.CameraMode.Menu ) {

@@ -155,6 +155,9 @@ public class JobTests : SceneTest
         Assert.StartsWith("mailto:", Application.OpenedURLs[0]);
         Assert.Equal("https://play.google.com/store/apps/details?id=com.example.shooter", Application.OpenedURLs[1]);
         Assert.Equal("https://studio.example", Application.OpenedURLs[2]);
+        // A tap on plain text (the stand-in has no layout: a label with no link) asks nothing.
+        UnityPlayer.FindAny("DeveloperCredits").GetComponent<UILabel>().text = "Made by Example Studio";
+        Assert.DoesNotContain("Popup:", Do("tap DeveloperCredits"));
     }
 
     [Fact]

@@ -71,7 +71,7 @@ public class SaveDataTests : SceneTest
     }
 
     [Fact]
-    public void MusicComesBackOnResumeOnlyWhenTheSavedVolumeIsAboveZero()
+    public void MusicComesBackOnResumeAtTheSavedVolume()
     {
         NewScene();
         GameManager.Instance.MusicEnabledButton = new GameObject().AddComponent<UISprite>();
@@ -86,7 +86,7 @@ public class SaveDataTests : SceneTest
         SaveDataManager.Instance.SettingsData.SoundMusicVolume = 0.5f;
         GameManager.Instance.SetPauseState(false, true);
         SoundManager.Instance.MainAudioMixer.GetFloat("MusicVolume", out Volume);
-        Assert.Equal(0f, Volume);
+        Assert.Equal(-40f, Volume);
     }
 
     [Fact]

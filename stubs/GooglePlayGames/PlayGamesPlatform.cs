@@ -271,8 +271,8 @@ namespace GooglePlayGames
         public long value { get; }
         public DateTime date { get; }
         public int rank { get; }
-        /// The plain number.
-        public string formattedValue { get { return value.ToString(); } }
+        /// The number as the service shows it, with digit separators.
+        public string formattedValue { get { return value.ToString("N0", System.Globalization.CultureInfo.InvariantCulture); } }
 
         public PlayGamesScore(string LeaderboardID, string UserID, long Value, DateTime Date, int Rank)
         {
@@ -290,7 +290,7 @@ namespace GooglePlayGames
         readonly PlayGamesPlatform Platform;
         public string id { get; set; }
         public string title { get { return id; } }
-        /// The player's row; rank 0 while the player has no score on the board.
+        /// The player's row; null while the player has no score on the board.
         public IScore localUserScore { get; private set; }
 
         internal PlayGamesLeaderboard(PlayGamesPlatform InPlatform) { Platform = InPlatform; }
@@ -298,7 +298,7 @@ namespace GooglePlayGames
         public void LoadScores(Action<bool> Callback)
         {
             List<PlayGamesScore> All = Platform.Ranked(id, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime);
-            localUserScore = All.Find(S => S.userID == Platform.GetUserId()) ?? new PlayGamesScore(id, Platform.GetUserId(), 0, DateTime.Now, 0);
+            localUserScore = All.Find(S => S.userID == Platform.GetUserId());
             bool IsSuccess = Platform.localUser.authenticated;
             PlayGamesPlatform.Answer(() => Callback(IsSuccess));
         }

@@ -106,13 +106,15 @@ namespace UnityEngine
             return Current = new TouchScreenKeyboard { text = Text, active = true };
         }
 
-        /// Host entry: types Text into the open keyboard and confirms it; false when none is open.
+        /// Host entry: types Text into the open keyboard and confirms it, which closes it; false when
+        /// none is open.
         public static bool Type(string Text)
         {
             if(Current == null || !Current.active)
                 return false;
             Current.text = Text;
             Current.done = true;
+            Current.active = false;
             return true;
         }
     }
