@@ -124,14 +124,6 @@ public class SaveSettingsStore
     public bool NotificationVibrationEnabled = true;
     public float SoundMusicVolume = 1f;
     public float SoundEffectsVolume = 1f;
-
-    /// <summary>
-    /// Music is on while its saved volume is above 0 (not written: it follows the volume).
-    /// </summary>
-    public bool SoundMusicEnabled
-    {
-        get { return SoundMusicVolume > 0f; }
-    }
 }
 
 public class SaveGlobalStore
