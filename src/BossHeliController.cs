@@ -216,10 +216,10 @@ public class BossHeliController : MonoBehaviour
             HelicopterSound.volume = Mathf.Clamp01(CurEngineForcePercent * 3.333f);
             if(!ExhaustParticles.isPlaying)
                 ExhaustParticles.Play();
-            var EmissionOptions = ExhaustParticles.main;
-            EmissionOptions.startSpeed = new ParticleSystem.MinMaxCurve(4f * CurEngineForcePercent);
+            var MainOptions = ExhaustParticles.main;
+            MainOptions.startSpeed = new ParticleSystem.MinMaxCurve(4f * CurEngineForcePercent);
             // For example, a force of 0.5 allows up to 50 particles.
-            EmissionOptions.maxParticles = Mathf.FloorToInt(100f * CurEngineForcePercent);
+            MainOptions.maxParticles = Mathf.FloorToInt(100f * CurEngineForcePercent);
         }
         else
 		{
@@ -321,7 +321,7 @@ public class BossHeliController : MonoBehaviour
             return;
         }
         EventTimer += Time.deltaTime;
-        bool ShouldDoNextPhase = true;
+        bool ShouldAimAndFire = true;
         if (WantToCrash)
         {
             if (!HasCrashed)
@@ -348,7 +348,7 @@ public class BossHeliController : MonoBehaviour
             {
                 AccelerationInput = 1f;
                 if (!LowHealthMode)
-                    ShouldDoNextPhase = false;
+                    ShouldAimAndFire = false;
             }
             else if (EventTimer > 6f && EventTimer <= 15f)
             {
@@ -395,7 +395,7 @@ public class BossHeliController : MonoBehaviour
                 EventTimer = 5f;
             }
             // Aiming overrides the TiltInput.y that the phase set above.
-            if (ShouldDoNextPhase)
+            if (ShouldAimAndFire)
             {
                 // Hysteresis: once closer than 30, the boss keeps backing off until it is 60 away.
                 if (DistanceFromPlayer >= 100f)

@@ -767,14 +767,14 @@ public class ButtonHandler : MonoBehaviour
             case ButtonType.ContinueCheckpoint:
                 {
                     //Show the armory if the player can afford anything in there AND they have not been asked to visit armory during this savegame yet
-                    int AfforableWeaponCount = WeaponManager.Instance.GetTotalWeaponsCanAfford();
-                    if (AfforableWeaponCount > 0 &&
+                    int AffordableWeaponCount = WeaponManager.Instance.GetTotalWeaponsCanAfford();
+                    if (AffordableWeaponCount > 0 &&
                         SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].HasBeenNotifiedAboutArmory == false)
                     {
                         // Pluralises on the count: 1 gives "1 available weapon", 3 gives "3
                         // available weapons". Money is shown with the "N" format, for example
                         // 12,500.00.
-                        MessagePopupManager.Instance.ShowMessage(AfforableWeaponCount + " available weapon" + (AfforableWeaponCount == 1 ? string.Empty : "s") + "!", "You have $" + GameManager.Instance.GetRemainingMoney().ToString("N") + " and can afford " + AfforableWeaponCount + " different weapon" + (AfforableWeaponCount == 1 ? string.Empty : "s") + "! Would you like to visit the armory now?",
+                        MessagePopupManager.Instance.ShowMessage(AffordableWeaponCount + " available weapon" + (AffordableWeaponCount == 1 ? string.Empty : "s") + "!", "You have $" + GameManager.Instance.GetRemainingMoney().ToString("N") + " and can afford " + AffordableWeaponCount + " different weapon" + (AffordableWeaponCount == 1 ? string.Empty : "s") + "! Would you like to visit the armory now?",
                             GameManager.Instance.AskOpenArmoryYes, GameManager.Instance.AskOpenArmoryNo, "Visit Armory", "No thanks");
 
                         GoogleAnalytics.Instance.LogEvent("View Armory Popup", "Asked View Armory", string.Empty, 0);

@@ -107,7 +107,7 @@ public class GameManager : MonoBehaviour
 
     private bool IsTimedCreditsProcessing;
 
-    private bool IsOneSignalNotificationWanted;
+    private bool IsOneSignalNotificationScheduled;
 
     public UISprite HigherAimingOffButton;
 
@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour
                 SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp = NowTimestamp;
             }
 
-            double TotalRemainingSeconds = NowTimestamp - SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp;
+            double ElapsedSeconds = NowTimestamp - SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp;
 
             int NewCredits = 0;
             // The false argument reads the credits without triggering another reward pass, which
@@ -314,8 +314,8 @@ public class GameManager : MonoBehaviour
             // each, it grants 2: the first 600 s earn one credit each, and the loop stops on the
             // cap of 3.
             for (;
-                TotalRemainingSeconds >= SecondsPerCreditReward && ((WorkingRemainingCredits + NewCredits) < 3);
-                NewCredits++, TotalRemainingSeconds -= SecondsPerCreditReward)
+                ElapsedSeconds >= SecondsPerCreditReward && ((WorkingRemainingCredits + NewCredits) < 3);
+                NewCredits++, ElapsedSeconds -= SecondsPerCreditReward)
             {
             }
 
@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
             {
                 // The timestamp moves back by the leftover part of a cycle, so it counts toward the
                 // next credit.
-                SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp = NowTimestamp - TotalRemainingSeconds % SecondsPerCreditReward;
+                SaveDataManager.Instance.SlotData[Index].LastCreditRewardTimestamp = NowTimestamp - ElapsedSeconds % SecondsPerCreditReward;
                 Instance.AddCredits(NewCredits, Index);
             }
         }
@@ -341,14 +341,14 @@ public class GameManager : MonoBehaviour
         // new one to be scheduled.
         OneSignal.ClearOneSignalNotifications();
 
-        IsOneSignalNotificationWanted = false;
+        IsOneSignalNotificationScheduled = false;
     }
 
     public void ScheduleOneSignalCreditsReadyNotification()
     {
         // Only one reminder is scheduled at a time, until CancelOneSignalCreditReadyNotification
         // resets the flag, and none while recharge notifications are off.
-        if (IsOneSignalNotificationWanted || !SaveDataManager.Instance.SettingsData.SendRechargeNotifications)
+        if (IsOneSignalNotificationScheduled || !SaveDataManager.Instance.SettingsData.SendRechargeNotifications)
         {
             return;
         }
@@ -362,9 +362,9 @@ public class GameManager : MonoBehaviour
         }
 
         double NowTimestamp = (DateTime.UtcNow - EpochStart).TotalSeconds;
-        double TotalRemainingSeconds = NowTimestamp - SaveDataManager.Instance.SlotData[Instance.ActiveSaveFile].LastCreditRewardTimestamp;
+        double ElapsedSeconds = NowTimestamp - SaveDataManager.Instance.SlotData[Instance.ActiveSaveFile].LastCreditRewardTimestamp;
         // Seconds left until the next credit arrives. For example, 300 - 120 elapsed = 180.
-        int RemainingSecondsInCycle = Mathf.RoundToInt(Instance.SecondsPerCreditReward - (float)TotalRemainingSeconds);
+        int RemainingSecondsInCycle = Mathf.RoundToInt(Instance.SecondsPerCreditReward - (float)ElapsedSeconds);
 
         // The delay runs until the slot is full. For example, needing 2 credits with 180 s left
         // gives 180 + 300 = 480 s.
@@ -378,7 +378,7 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        Dictionary<string, object> OneSingalNotificationData = new Dictionary<string, object>
+        Dictionary<string, object> OneSignalNotificationData = new Dictionary<string, object>
         {
             {
                 "contents", new Dictionary<string, string>
@@ -387,13 +387,13 @@ public class GameManager : MonoBehaviour
                 }
             }
         };
-        OneSingalNotificationData["include_player_ids"] = new List<string> { OneSignalUserID };
+        OneSignalNotificationData["include_player_ids"] = new List<string> { OneSignalUserID };
         // The send time uses the "U" format, which is a universal full date and time pattern.
-        OneSingalNotificationData["send_after"] = DateTime.Now.ToUniversalTime().AddSeconds(NotificationScheduleTime).ToString("U");
+        OneSignalNotificationData["send_after"] = DateTime.Now.ToUniversalTime().AddSeconds(NotificationScheduleTime).ToString("U");
 
         OneSignal.PostNotification(
-            OneSingalNotificationData,
-            delegate { IsOneSignalNotificationWanted = true; },
+            OneSignalNotificationData,
+            delegate { IsOneSignalNotificationScheduled = true; },
             delegate(Dictionary<string, object> responseFailure)
             {
                 Debug.LogError("OneSignal Failed to setup credits notification! " + Json.Serialize(responseFailure));

@@ -710,9 +710,9 @@ public class LevelEventManager : MonoBehaviour
 
                 if(ActiveSoldiers.Count > 0)
                 {
-                    List<int> ActiveSoldierBezier = GetActiveAI(CurrentWave, true, false);
+                    List<int> ActiveSoldierSpawnDataIDs = GetActiveAI(CurrentWave, true, false);
 
-                    UpdateAIMovement(ActiveSoldiers, ActiveSoldierBezier);
+                    UpdateAIMovement(ActiveSoldiers, ActiveSoldierSpawnDataIDs);
                 }
             }
         }
@@ -924,7 +924,7 @@ public class LevelEventManager : MonoBehaviour
         for(int i = 0; i < SceneSoldiers.Count; i++)
         {
             if(Vector3.Distance(SceneSoldiers[i].transform.position, Position) < 10f)
-                SceneSoldiers[i].GetComponent<SoldierHandler>().HitSolider(5);
+                SceneSoldiers[i].GetComponent<SoldierHandler>().HitSoldier(5);
         }
 
         if(CanDamagePlayer && !IsPlayerInCover && Vector3.Distance(CameraManager.Instance.MainCamera.transform.position, Position) < 10f)
@@ -989,7 +989,7 @@ public class LevelEventManager : MonoBehaviour
                         {
                             case "Soldier":
                                 BulletRaycast.collider.gameObject.GetComponentInParent<SoldierHandler>().
-                                    HitSolider(WeaponManager.Instance.GetWeaponDamage(WeaponManager.Instance.GetCurrentEquippedWeapon()),
+                                    HitSoldier(WeaponManager.Instance.GetWeaponDamage(WeaponManager.Instance.GetCurrentEquippedWeapon()),
                                                BulletRaycast.collider.gameObject);
 
                                 TotalLevelShotsHit++;
@@ -1010,9 +1010,9 @@ public class LevelEventManager : MonoBehaviour
                             break;
 
                             case "Pipe":
-                                GameObject NewSmokeTemplate = Instantiate(SmokeParticles, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal)) as GameObject;
-                                NewSmokeTemplate.transform.SetParent(BulletRaycast.collider.transform);
-                                ActiveSmokeParticles.Add(NewSmokeTemplate);
+                                GameObject NewSmoke = Instantiate(SmokeParticles, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal)) as GameObject;
+                                NewSmoke.transform.SetParent(BulletRaycast.collider.transform);
+                                ActiveSmokeParticles.Add(NewSmoke);
                             break;
 
                             case "MedKit":
@@ -1451,7 +1451,7 @@ public class LevelEventManager : MonoBehaviour
     public void SetupWave(int WaveID)
     {
         List<int> ActiveSoldierIds = GetActiveAI(WaveID);
-        List<int> ActiveSoldierBezier = GetActiveAI(WaveID, false, false);
+        List<int> ActiveSoldierSpawnDataIDs = GetActiveAI(WaveID, false, false);
         LevelEventData LevelData = LevelManager.Instance.LevelData[LevelManager.Instance.CurrentLevel];
 
         IsPlayerMoving = true;
@@ -1465,10 +1465,10 @@ public class LevelEventManager : MonoBehaviour
         {
             SoldierHandler CurrentSoldierInstance = SoldierManager.Instance.CurrentLevelSoldiers[ActiveSoldierIds[i]].GetComponent<SoldierHandler>();
 
-            // ActiveSoldierIds and ActiveSoldierBezier come from the same GetActiveAI walk, so
+            // ActiveSoldierIds and ActiveSoldierSpawnDataIDs come from the same GetActiveAI walk, so
             // entry i of each refers to the same soldier in the two index spaces.
-            Vector3 SpawnPosition = LevelData.EnemySpawnData[ActiveSoldierBezier[i]].Bezier.GetPoint(0f, 0);
-            Quaternion SpawnQuaternion = LevelData.EnemySpawnData[ActiveSoldierBezier[i]].Bezier.GetDirection(0f, 0);
+            Vector3 SpawnPosition = LevelData.EnemySpawnData[ActiveSoldierSpawnDataIDs[i]].Bezier.GetPoint(0f, 0);
+            Quaternion SpawnQuaternion = LevelData.EnemySpawnData[ActiveSoldierSpawnDataIDs[i]].Bezier.GetDirection(0f, 0);
 
             CurrentSoldierInstance.SetPosition(SpawnPosition, SpawnQuaternion);
             CurrentSoldierInstance.SetSpawnPosition(SpawnPosition, SpawnQuaternion);

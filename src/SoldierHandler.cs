@@ -54,7 +54,7 @@ public class SoldierHandler : MonoBehaviour
     /// A hit on one of the head parts is a headshot. At 0 health the soldier dies and pays
     /// 100 per tier, twice that for a headshot kill. Vehicles only ricochet.
     /// </summary>
-    public void HitSolider(int Damage, GameObject HitPart = null)
+    public void HitSoldier(int Damage, GameObject HitPart = null)
     {
         if(!Data.IsAlive)
             return;

@@ -34,14 +34,14 @@ public class SoldierTests : SceneTest
         Assert.Equal("Hand2 Shoes2", Soldier.Parts.Hand.Find(Part => Part.activeSelf).name + " " + Soldier.Parts.Shoes.Find(Part => Part.activeSelf).name);
         int Money = GameManager.Instance.GetRemainingMoney();
 
-        Soldier.HitSolider(1, Soldier.gameObject);
-        Soldier.HitSolider(1, Head);
+        Soldier.HitSoldier(1, Soldier.gameObject);
+        Soldier.HitSoldier(1, Head);
         Assert.True(Soldier.Data.IsAlive);
         Assert.Equal(1, Events.TotalLevelHeadshots);
         Assert.Equal(Money, GameManager.Instance.GetRemainingMoney());
 
         // A headshot kill pays 100 per tier twice.
-        Soldier.HitSolider(1, Head);
+        Soldier.HitSoldier(1, Head);
         Assert.False(Soldier.Data.IsAlive);
         Assert.Equal(2, Events.TotalLevelHeadshots);
         Assert.Equal(Money + 400, GameManager.Instance.GetRemainingMoney());
@@ -50,16 +50,16 @@ public class SoldierTests : SceneTest
         Assert.Equal("Headshot +$200", Events.BonusRewardText.SelfTextMesh.text);
 
         // The dead take no more hits.
-        Soldier.HitSolider(5, Head);
+        Soldier.HitSoldier(5, Head);
         Assert.Equal(2, Events.TotalLevelHeadshots);
         Assert.Equal(Money + 400, GameManager.Instance.GetRemainingMoney());
 
-        NewSoldier(2, 1).HitSolider(5);
+        NewSoldier(2, 1).HitSoldier(5);
         Assert.Equal(Money + 500, GameManager.Instance.GetRemainingMoney());
 
         // A vehicle only ricochets.
         SoldierManager.Instance.CreateVehicle(new LevelEnemySpawnData());
-        Last().HitSolider(5);
+        Last().HitSoldier(5);
         Assert.True(Last().Data.IsAlive);
         Assert.Equal(Money + 500, GameManager.Instance.GetRemainingMoney());
     }
