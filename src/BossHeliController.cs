@@ -245,7 +245,6 @@ public class BossHeliController : MonoBehaviour
         if (CurEngineForcePercent >= EngineForcePercentForTakeoff)
         {
             var CurRotation = this.transform.localEulerAngles;
-            var CurAbsoluteRotation = this.transform.eulerAngles;
             SelfRigidbody.AddForce(Vector3.up * (CurEngineForcePercent * MaxEngineForce * VerticalAcceleration)); //Moving Up
             // This cancels gravity completely, so the line above is the net climb force. Below the
             // takeoff force neither force is applied and the body falls.
@@ -512,9 +511,9 @@ public class BossHeliController : MonoBehaviour
     public float FixAngle(float Input)
     {
         float Result = Input;
-        for (; Result < 0; Result += 360) { }
-        for (; Result > 360; Result -= 360) { }
-        for (; Result > 180; Result -= 360) { }
+        while (Result < 0) Result += 360;
+        while (Result > 360) Result -= 360;
+        while (Result > 180) Result -= 360;
         return Result;
     }
 }

@@ -312,7 +312,6 @@ public class ButtonHandler : MonoBehaviour
         TimeSinceEventPending = 0f;
         GameManager.Instance.IsWaitingOnButton = false;
 
-        bool IsValidAction = true;
         switch (ButtonActionType)
         {
             case ButtonType.ToggleCover:
@@ -1329,7 +1328,6 @@ public class ButtonHandler : MonoBehaviour
             // Reached by ButtonType values with no case above. It only logs a message.
             default:
                 {
-                    IsValidAction = false;
                     Debug.Log("Unknown button action!");
                     break;
                 }

@@ -32,7 +32,7 @@ public class CutsceneEventManager : MonoBehaviour {
 	void Awake() {
 		// Keeps the first instance registered; later copies leave Instance unchanged but still
 		// hide their own container.
-		CutsceneEventManager.Instance = CutsceneEventManager.Instance == null ? this : CutsceneEventManager.Instance;
+		Instance = Instance == null ? this : Instance;
 		CutsceneContainer.SetActive(false);
 	}
 
@@ -109,8 +109,7 @@ public class CutsceneEventManager : MonoBehaviour {
 		// of a crossfade.
 		bool crossfadeActive = ActiveWifeAnimation != 0;
 
-		bool flag = WifeAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == ActiveWifeAnimation;
-		if(flag) {
+		if(WifeAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == ActiveWifeAnimation) {
 			float normalTime = WifeAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
 			// Once loops run out, the crossfade to the next action starts at 70% of the clip so
@@ -338,9 +337,9 @@ public class CutsceneEventManager : MonoBehaviour {
 							}
 
 							if(CutsceneTime >= 8f) {
-								// 10f*0.1f equals 1, so the van covers its whole path between 8
-								// and 9 seconds while the lerp smooths its motion.
-								progress = Mathf.Clamp01((CutsceneTime - 8f) / (10f*0.1f));
+								// The van covers its whole path between 8 and 9 seconds while the
+								// lerp smooths its motion.
+								progress = Mathf.Clamp01(CutsceneTime - 8f);
 								// Each step moves a fraction of the way toward the path point, so
 								// the van trails behind progress instead of snapping to it.
 								VanRigidbody.MovePosition(Vector3.Lerp(Van.transform.position, VanBeziers[0].GetPoint(progress, 0, false), 5f * Time.deltaTime));
@@ -471,7 +470,7 @@ public class CutsceneEventManager : MonoBehaviour {
 								if(CutsceneTime >= 4.5f) {
 									// Target is 14 units ahead each step with a lerp of deltaTime,
 									// so the jeep moves about 14 units per second forward.
-									JeepRigidbody.MovePosition(Vector3.Lerp(Jeep.transform.position, Jeep.transform.position + Jeep.transform.forward * 1f * 14f, Time.deltaTime));
+									JeepRigidbody.MovePosition(Vector3.Lerp(Jeep.transform.position, Jeep.transform.position + Jeep.transform.forward * 14f, Time.deltaTime));
 								}
 							}else {
 								if(!IsThugAnimating) {

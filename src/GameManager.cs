@@ -313,10 +313,10 @@ public class GameManager : MonoBehaviour
             // The loop only counts credits. For example, with 1 credit and 700 s elapsed at 300 s
             // each, it grants 2: the first 600 s earn one credit each, and the loop stops on the
             // cap of 3.
-            for (;
-                ElapsedSeconds >= SecondsPerCreditReward && ((WorkingRemainingCredits + NewCredits) < 3);
-                NewCredits++, ElapsedSeconds -= SecondsPerCreditReward)
+            while (ElapsedSeconds >= SecondsPerCreditReward && ((WorkingRemainingCredits + NewCredits) < 3))
             {
+                NewCredits++;
+                ElapsedSeconds -= SecondsPerCreditReward;
             }
 
             if (NewCredits > 0)

@@ -140,7 +140,7 @@ public class LevelEventManager : MonoBehaviour
             {
                 ScreenManager.Instance.SetScreen(ScreenManager.ScreenType.Fail, true);
 
-                if((int)SaveDataManager.Instance.SettingsData.QualityLevel != 0)
+                if(SaveDataManager.Instance.SettingsData.QualityLevel != GameManager.QualityModes.Low)
                     GameManager.Instance.SaveSlotThumbnail(GameManager.Instance.ActiveSaveFile);
                     
                 SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].LastHealthRemaining = HealthRemaining;
@@ -591,7 +591,7 @@ public class LevelEventManager : MonoBehaviour
 
     private void OnWaveEnd()
     {
-        if((int)SaveDataManager.Instance.SettingsData.QualityLevel != 0 && WaveHasEnemies)
+        if(SaveDataManager.Instance.SettingsData.QualityLevel != GameManager.QualityModes.Low && WaveHasEnemies)
         {
             SaveSlotThumbnailStore SelectedStore =
                 SaveDataManager.Instance.SlotThumbnailData[GameManager.Instance.ActiveSaveFile];
@@ -689,10 +689,6 @@ public class LevelEventManager : MonoBehaviour
         // The cover check always finds IsPlayerMoving false, because it was cleared just above.
         if(!IsPlayerInCover && !IsPlayerMoving && LevelData.PlayerCameraData[CurrentWave].OutCover != null)
             SetPlayerCoverMode(false);
-        else
-        {
-
-        }
     }
     #endregion
 
@@ -842,7 +838,7 @@ public class LevelEventManager : MonoBehaviour
     public void InstantiateParticle(GameObject WantedTemplate, Vector3 Position)
     {
         ActiveParticleObjects.Add(
-            Instantiate(WantedTemplate, Position, Quaternion.identity) as GameObject
+            Instantiate(WantedTemplate, Position, Quaternion.identity)
         );
 
         // ActiveParticleObjects and ActiveParticleSystems stay the same length and are indexed
@@ -1010,7 +1006,7 @@ public class LevelEventManager : MonoBehaviour
                             break;
 
                             case "Pipe":
-                                GameObject NewSmoke = Instantiate(SmokeParticles, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal)) as GameObject;
+                                GameObject NewSmoke = Instantiate(SmokeParticles, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal));
                                 NewSmoke.transform.SetParent(BulletRaycast.collider.transform);
                                 ActiveSmokeParticles.Add(NewSmoke);
                             break;
@@ -1058,7 +1054,7 @@ public class LevelEventManager : MonoBehaviour
                         if(BulletHoleDecal != null && BulletRaycast.collider.tag != "Boss")
                         {
                             GameObject NewBulletHole = 
-                                (GameObject)Instantiate(BulletHoleDecal, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal));
+                                Instantiate(BulletHoleDecal, BulletRaycast.point, Quaternion.LookRotation(BulletRaycast.normal));
 
                             // The decal is pushed 0.01 units off the surface so it does not
                             // flicker against it, then parented to the hit object so it moves with
@@ -1258,7 +1254,7 @@ public class LevelEventManager : MonoBehaviour
         Vector3 DirectionToPlayer = CameraManager.Instance.MainCamera.transform.position - Position;
 
         if(Physics.Raycast(Position, DirectionToPlayer, out BulletRayScan, 1000f, -1))
-            return (BulletRayScan.collider.CompareTag("Player")) ? true : false;
+            return BulletRayScan.collider.CompareTag("Player");
 
         return false;        
     }
@@ -1582,10 +1578,6 @@ public class LevelEventManager : MonoBehaviour
                 
                 CameraManager.Instance.SetMainTargetRotation(LevelData.PlayerCameraData[CurrentWave].InCover.rotation);
             }
-            else
-            {   
-                
-            }
         }
         else
         {
@@ -1594,10 +1586,6 @@ public class LevelEventManager : MonoBehaviour
                 CameraManager.Instance.SetMainTargetPosition(LevelData.PlayerCameraData[CurrentWave].OutCover.position);
                 
                 CameraManager.Instance.SetMainTargetRotation(LevelData.PlayerCameraData[CurrentWave].OutCover.rotation);
-            }
-            else
-            {
-                
             }
         }
 

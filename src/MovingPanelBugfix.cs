@@ -13,7 +13,7 @@ public class MovingPanelBugfix : MonoBehaviour
     void Update()
     {
         // Horizontal clip offset is pinned to zero each frame, and vertical offset is kept.
-        SelfUIPanel.clipOffset = new Vector3(0.0f, SelfUIPanel.clipOffset.y);
+        SelfUIPanel.clipOffset = new Vector2(0.0f, SelfUIPanel.clipOffset.y);
         SelfUIPanel.ResetAnchors();
     }
 }

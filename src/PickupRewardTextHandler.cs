@@ -30,7 +30,6 @@ public class PickupRewardTextHandler : MonoBehaviour
         // Forward points away from the camera, which is the way a TextMesh faces the viewer.
         transform.rotation = Quaternion.LookRotation(Position - CameraManager.Instance.MainCamera.transform.position);
 
-        float DistToCamera = Vector3.Distance(CameraManager.Instance.MainCamera.transform.position, Position);
         transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
 
         SelfTextMesh.text = LabelText;

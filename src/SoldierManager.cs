@@ -28,15 +28,11 @@ public class SoldierManager : MonoBehaviour {
 	}
 
 	public void CreateVehicle( LevelEnemySpawnData EnemySpawnData ) {
-		GameObject	NewSoldier	= (GameObject)Instantiate( VehicleModelTemplate );
+		GameObject	NewSoldier	= Instantiate( VehicleModelTemplate );
 
 		SoldierHandler	Handler	= NewSoldier.GetComponent<SoldierHandler>();
 
 		CurrentLevelSoldiers.Add( NewSoldier );
-
-		// Index of the new entry, valid only until an earlier entry is removed by
-		// RemoveSoldierById.
-		int		SoldierId		= (CurrentLevelSoldiers.Count - 1);
 
 		Handler.Data.IsVehicle			= true;
 		Handler.Data.SpeedMultiplier	= EnemySpawnData.SpeedMultiplier;
@@ -147,7 +143,7 @@ public class SoldierManager : MonoBehaviour {
 	/// setters.
 	/// </summary>
 	public void CreateSoldier( LevelEnemySpawnData EnemySpawnData, GameObject WeaponObj, Material WeaponMat, GameObject AmmoObj, Material AmmoMat, GameObject BodyObj, Material BodyMat, GameObject HandObj, Material HandMat, GameObject HeadObj, Material HeadMat, GameObject PantsObj, Material PantsMat, GameObject ShoesObj, Material ShoesMat ) {
-		GameObject	NewSoldier	= (GameObject)Instantiate( SoldierModelTemplate );
+		GameObject	NewSoldier	= Instantiate( SoldierModelTemplate );
 
 		SoldierHandler	Handler	= NewSoldier.GetComponent<SoldierHandler>();
 
@@ -161,7 +157,6 @@ public class SoldierManager : MonoBehaviour {
 
 		CurrentLevelSoldiers.Add( NewSoldier );
 
-		int		SoldierId				= (CurrentLevelSoldiers.Count - 1);
 		// Difficulty scales with completed runs of the active save slot.
 		int		TotalCompletions		= SaveDataManager.Instance.SlotData[GameManager.Instance.ActiveSaveFile].TotalCompletions;
 
@@ -172,13 +167,13 @@ public class SoldierManager : MonoBehaviour {
 		Handler.Data.RemainingHealth	= EnemySpawnData.EnemyHealth + TotalCompletions;
 		// Half a clip per completion, rounded: 8 ammo with 3 completions gives 9.5, which rounds
 		// to 10.
-		Handler.Data.AmmoPerClip		= Mathf.RoundToInt( EnemySpawnData.TotalAmmoPerClip + ((float)TotalCompletions / 2f) );
+		Handler.Data.AmmoPerClip		= Mathf.RoundToInt( EnemySpawnData.TotalAmmoPerClip + (TotalCompletions / 2f) );
 		// Starts partly loaded: 2 up to AmmoPerClip - 1, because the int max is exclusive.
 		Handler.Data.AmmoRemaining		= UnityEngine.Random.Range( 2, Handler.Data.AmmoPerClip );
 		Handler.Data.TotalGrenades		= EnemySpawnData.TotalGrenades;
 		Handler.Data.ReloadSpeed		= EnemySpawnData.ReloadSpeed;
 		// Each completion adds 0.1, so 5 completions add 0.5.
-		Handler.Data.FireSpeed			= EnemySpawnData.FireSpeed + ((float)TotalCompletions / 10f);
+		Handler.Data.FireSpeed			= EnemySpawnData.FireSpeed + (TotalCompletions / 10f);
 		Handler.Data.WeaponSwitchSpeed	= EnemySpawnData.WeaponSwitchSpeed;
 		Handler.Data.RemainingDelay		= EnemySpawnData.StartDelay;
 		Handler.Data.SoldierHideTime	= EnemySpawnData.HideTime;

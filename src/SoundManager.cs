@@ -157,7 +157,7 @@ public class SoundManager : MonoBehaviour {
 		} else {
 			SoundData			= new PlaySoundAudioData();
 
-			SoundData.Obj		= (GameObject)GameObject.Instantiate( PlaySoundList[SoundID].Obj, WorldPosition, Quaternion.identity ) as GameObject;
+			SoundData.Obj		= GameObject.Instantiate( PlaySoundList[SoundID].Obj, WorldPosition, Quaternion.identity );
 			if( Parent != null ) {
 				SoundData.Obj.transform.SetParent( Parent );
 			}

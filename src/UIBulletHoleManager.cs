@@ -23,7 +23,7 @@ public class UIBulletHoleManager : MonoBehaviour {
 		Instance		= this;
 
 		for( int i = 0; i < MaxBulletHoles; i++ ) {
-			BulletPool.Add( Instantiate( BulletHoleTemplate, Vector3.zero, Quaternion.identity, BulletHoleContainer ) as GameObject );
+			BulletPool.Add( Instantiate( BulletHoleTemplate, Vector3.zero, Quaternion.identity, BulletHoleContainer ) );
 			BulletPool[i].SetActive( false );
 		}
 
