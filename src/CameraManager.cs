@@ -336,6 +336,8 @@ public class CameraManager : MonoBehaviour
                 // Each curve segment is counted as three points, rounded, so 7 points gives 2
                 // segments and 0 points gives 0, which falls to the helicopter branch.
                 int TotalPointPairs = Mathf.RoundToInt(CutsceneBeziers[CutsceneId].Bezier[CutsceneStage].Points.Count / 3f);
+                // A stage past the end of the speed list runs at speed 1.
+                float StageSpeed = CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage ? CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage] : 1f;
 
                 if(TotalPointPairs > 0)
                 {
@@ -344,15 +346,7 @@ public class CameraManager : MonoBehaviour
                         SetMainTargetPosition(CutsceneBeziers[CutsceneId].Bezier[CutsceneStage].GetPoint(CutsceneTimer % 1, CurrentPointPair, false));
                         SetMainTargetRotation(Quaternion.LookRotation(CutsceneBeziers[CutsceneId].LookTowards[CutsceneStage].position - MainCamera.transform.position));
 
-                        // A stage past the end of the speed list runs at speed 1.
-                        if (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage)
-                        {
-                            CutsceneTimer += Time.deltaTime * CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage];
-                        }
-                        else
-                        {
-                            CutsceneTimer += Time.deltaTime;
-                        }
+                        CutsceneTimer += Time.deltaTime * StageSpeed;
                     }
                     
                 }
@@ -363,14 +357,7 @@ public class CameraManager : MonoBehaviour
                     SetMainTargetPosition(Vector3.Lerp(MainCamera.transform.position, LevelEventManager.Instance.DummyHelicopter.transform.position + (Vector3.up * 10f) + (Vector3.right * 10f) + (Vector3.back * 20f), CutsceneTimer));
                     SetMainTargetRotation(Quaternion.LookRotation(CutsceneBeziers[CutsceneId].LookTowards[CutsceneStage].position - MainCamera.transform.position));
 
-                    if (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage)
-                    {
-                        CutsceneTimer += Time.deltaTime * CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage];
-                    }
-                    else
-                    {
-                        CutsceneTimer += Time.deltaTime;
-                    }
+                    CutsceneTimer += Time.deltaTime * StageSpeed;
 
                     // The timer-only path is treated as a single segment so the exit test below
                     // ends the stage when the timer nears 1.
@@ -379,7 +366,7 @@ public class CameraManager : MonoBehaviour
 
                 // The fade-out starts early by the fade duration scaled to timer units; with 3
                 // segments, speed 2 and a 0.5s fade, it starts at timer 2.0.
-                if(!PendingStageChange && CutsceneTimer >= TotalPointPairs - (CutsceneFade.duration * (CutsceneBeziers[CutsceneId].CameraSpeed.Count > CutsceneStage ? CutsceneBeziers[CutsceneId].CameraSpeed[CutsceneStage] : 1f)))
+                if(!PendingStageChange && CutsceneTimer >= TotalPointPairs - (CutsceneFade.duration * StageSpeed))
                 {
                     OnExitCutsceneStage();
                 }
